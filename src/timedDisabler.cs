@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class timedDisabler : MonoBehaviour
+{
+    public float delay;
+
+    private void OnEnable()
+    {
+        // The delay counts from each activation, in scaled seconds.
+        Invoke("disable", delay);
+    }
+
+    void disable()
+    {
+        gameObject.SetActive(false);
+    }
+}
