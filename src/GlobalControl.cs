@@ -907,9 +907,7 @@ public class GlobalControl : MonoBehaviour {
             while (moneyCheck >= 0)
             {
                 notificationBadges[0].transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = i + "";
-                // The stamina badge count is computed with the reward cost formula and reward
-                // level.
-                amount = _gameStats.baseRewardCost * System.Math.Pow(_gameStats.rewardCostMultiplier, _gameStats.rewardLevel + i + 1);
+                amount = _gameStats.baseStaminaCost * System.Math.Pow(_gameStats.staminaCostMultiplier, _gameStats.staminaLevel + i + 1);
                 moneyCheck -= amount;
                 i++;
             }
@@ -1185,15 +1183,13 @@ public class GlobalControl : MonoBehaviour {
             staminaBoosterFillBar.DOFillAmount((float)(timeLeft / 120f), 1f).SetEase(Ease.Linear);
             string min = Mathf.Floor(timeLeft / 60).ToString("00");
             string sec = (timeLeft % 60).ToString("00");
-            // This label checks only Simplified Chinese, unlike the coin booster, so Traditional
-            // Chinese players get the English text here.
-            staminaBoosterLabel.text = (Application.systemLanguage == SystemLanguage.ChineseSimplified) ? "x2耐力 " + min + ":" + sec + " 分钟" : "x2 Stamina " + min + ":" + sec + " mins";
+            staminaBoosterLabel.text = (Application.systemLanguage == SystemLanguage.ChineseSimplified || Application.systemLanguage == SystemLanguage.ChineseTraditional) ? "x2耐力 " + min + ":" + sec + " 分钟" : "x2 Stamina " + min + ":" + sec + " mins";
             staminaBoosterLabel.transform.parent.GetChild(2).gameObject.SetActive(false);
             staminaBoosterLabel.transform.parent.GetComponent<Button>().interactable = false;
         }
         else
         {
-            staminaBoosterLabel.text = (Application.systemLanguage == SystemLanguage.ChineseSimplified) ? "x2耐力 2:00 分钟" : "x2 Stamina 2:00 mins";
+            staminaBoosterLabel.text = (Application.systemLanguage == SystemLanguage.ChineseSimplified || Application.systemLanguage == SystemLanguage.ChineseTraditional) ? "x2耐力 2:00 分钟" : "x2 Stamina 2:00 mins";
             staminaBoosterLabel.transform.parent.GetChild(2).gameObject.SetActive(true);
             staminaBoosterLabel.transform.parent.GetComponent<Button>().interactable = true;
         }

@@ -90,7 +90,7 @@ public class LevelChunkManager : MonoBehaviour {
 		} // while
 
 		// Call airObsatcle function with initial delay
-		Invoke("spawnAirObstacle", (float)Random.Range(1, 2));
+		Invoke("spawnAirObstacle", Random.Range(1f, 2f));
 	} // Start()
 
 	void FixedUpdate () {
@@ -179,7 +179,7 @@ public class LevelChunkManager : MonoBehaviour {
 		if(player.gameObject.activeSelf) {
 			// At the pool's hard limit it skips this spawn and tries again later.
 			if(PoolBoss.PrefabSpawnedCount(airObstaclePrefab) == PoolBoss.PoolItemInfoByName(airObstaclePrefab.name).ItemHardLimit) {
-				Invoke("spawnAirObstacle", (float)Random.Range(1, 2));
+				Invoke("spawnAirObstacle", Random.Range(1f, 2f));
 				return;
 			}
 			var airObstacle = PoolBoss.SpawnInPool(airObstaclePrefab, Vector3.zero, Quaternion.identity);
@@ -188,9 +188,8 @@ public class LevelChunkManager : MonoBehaviour {
 			airObstacle.position = new Vector3(Random.Range(-16,16), Mathf.Clamp(player.position.y, 10, 100), player.position.z + 400);
 			airObstacle.GetComponent<airObstacle>().player = player;
 		}
-		// The int overload of Random.Range(1, 2) always returns 1, so this repeats every second,
-		// even while the player is inactive.
-		Invoke("spawnAirObstacle", (float)Random.Range(1, 2));
+		// Repeats every 1 to 2 seconds, even while the player is inactive.
+		Invoke("spawnAirObstacle", Random.Range(1f, 2f));
 	}
 } // LevelChunkManager
 

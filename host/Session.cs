@@ -1,0 +1,133 @@
+// The engine's part at run time: a fresh world on the build list, the frame loop at 1/60 s and the typed commands.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public sealed class Session
+    {
+        public const float FrameTime = 1f / 60f;
+        readonly TextWriter output;
+
+        public Session(string saveDir, int scene = 0, int seed = 0, bool dev = false, TextWriter output = null)
+        {
+            this.output = output ?? Console.Out;
+            Engine.Reset();
+            Directory.CreateDirectory(saveDir);
+            Application.persistentDataPath = Path.GetFullPath(saveDir);
+            UnityEngine.Random.InitState(seed);
+            Scenes.Register(dev);
+            Engine.LoadScene(scene);
+        }
+
+        public void Wait(float seconds)
+        {
+            int frames = (int)Math.Round(seconds / FrameTime);
+            for (int i = 0; i < frames; i++)
+            {
+                Engine.Frame(FrameTime);
+            }
+        }
+
+        static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+        static GameObject Object(string name) => Engine.FindAny(name) ?? throw new ArgumentException("no object named " + name);
+
+        public void Execute(string line)
+        {
+            var args = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (args.Length == 0 || args[0].StartsWith("#"))
+            {
+                return;
+            }
+            switch (args[0])
+            {
+                case "wait":
+                    Wait(Number(args[1]));
+                    break;
+                case "send":
+                    Object(args[1]).SendMessage(args[2], args.Length > 3 ? Argument(args[3]) : null);
+                    break;
+                case "axis":
+                    Input.SetAxis(args[1], Number(args[2]));
+                    break;
+                case "button":
+                    Input.PressButton(args[1]);
+                    break;
+                case "key":
+                    Input.PressKey(Enum.Parse<KeyCode>(args[1], true));
+                    break;
+                case "mouse":
+                    Input.SetMouse(args[1] == "down", args.Length > 3 ? new Vector3(Number(args[2]), Number(args[3]), 0) : (Vector3?)null);
+                    break;
+                case "trigger":
+                    Object(args[1]).SendMessage("OnTriggerEnter", Object(args[2]).GetComponent<Collider>());
+                    break;
+                case "collide":
+                    var self = Object(args[1]);
+                    var normal = args.Length > 8 ? new Vector3(Number(args[6]), Number(args[7]), Number(args[8])) : Vector3.up;
+                    var velocity = new Vector3(Number(args[3]), Number(args[4]), Number(args[5]));
+                    self.SendMessage("OnCollisionEnter", new Collision(self.GetComponent<Collider>(), Object(args[2]).GetComponent<Collider>(), velocity, self.transform.position, normal));
+                    break;
+                case "lang":
+                    Application.systemLanguage = Enum.Parse<SystemLanguage>(args[1], true);
+                    break;
+                case "show":
+                    output.WriteLine(Show(Object(args[1])));
+                    break;
+                case "load":
+                    Engine.LoadScene(int.Parse(args[1], CultureInfo.InvariantCulture));
+                    break;
+                default:
+                    throw new ArgumentException("unknown command " + args[0]);
+            }
+        }
+
+        static object Argument(string arg)
+        {
+            if (arg.StartsWith("@"))
+            {
+                return Object(arg.Substring(1));
+            }
+            if (int.TryParse(arg, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i))
+            {
+                return i;
+            }
+            if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float f))
+            {
+                return f;
+            }
+            return arg;
+        }
+
+        public static string Show(GameObject go)
+        {
+            var sb = new StringBuilder(go.name);
+            sb.Append(" active=").Append(go.activeInHierarchy);
+            var tmp = go.GetComponent<TextMeshProUGUI>();
+            var text = go.GetComponent<Text>();
+            if (tmp != null || text != null)
+            {
+                sb.Append(" text=\"").Append(tmp != null ? tmp.text : text.text).Append('"');
+            }
+            var slider = go.GetComponent<Slider>();
+            if (slider != null)
+            {
+                sb.Append(" value=").Append(slider.value.ToString(CultureInfo.InvariantCulture));
+            }
+            var image = go.GetComponent<Image>();
+            if (image != null)
+            {
+                sb.Append(" fill=").Append(image.fillAmount.ToString(CultureInfo.InvariantCulture));
+            }
+            sb.Append(" position=").Append(go.transform.position);
+            return sb.ToString();
+        }
+    }
+}

@@ -1,0 +1,226 @@
+// Stand-in for the Light Game SDK's log manager (ByteDance.Union.LGLogManager): events, device ids and reporting settings.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+
+namespace ByteDance.Union
+{
+    public sealed record LGLogEvent(string Name, string Json);
+
+    public static class LGLogManager
+    {
+        static readonly System.Random random = new System.Random();
+        static readonly Dictionary<string, string> customNetParams = new Dictionary<string, string>();
+        static readonly Dictionary<string, string> headerInfo = new Dictionary<string, string>();
+        static string did;
+        static string iid;
+        static string ssid;
+        static string openUdid;
+        static string udid;
+        static string clientUdid;
+
+        public static readonly List<LGLogEvent> Events = new List<LGLogEvent>();
+        public static IReadOnlyDictionary<string, string> CustomNetParams => customNetParams;
+        public static IReadOnlyDictionary<string, string> HeaderInfo => headerInfo;
+        public static string UserUniqueID { get; private set; }
+        public static string AbSrvVersion { get; private set; }
+        public static bool AutoActiveState { get; private set; } = true;
+        public static bool Activated { get; private set; }
+
+        static LGLogManager()
+        {
+            Engine.Resetting += () =>
+            {
+                customNetParams.Clear();
+                headerInfo.Clear();
+                did = null;
+                Events.Clear();
+                UserUniqueID = null;
+                AbSrvVersion = null;
+                AutoActiveState = true;
+                Activated = false;
+            };
+        }
+
+        static void MakeIds()
+        {
+            if (did != null)
+            {
+                return;
+            }
+            did = Digits(19);
+            iid = Digits(19);
+            ssid = Guid.NewGuid().ToString();
+            openUdid = Hex(16);
+            udid = Hex(16);
+            clientUdid = Guid.NewGuid().ToString();
+        }
+
+        static string Digits(int count)
+        {
+            var sb = new StringBuilder();
+            sb.Append(random.Next(1, 10));
+            while (sb.Length < count)
+            {
+                sb.Append(random.Next(10));
+            }
+            return sb.ToString();
+        }
+
+        static string Hex(int count)
+        {
+            var sb = new StringBuilder();
+            while (sb.Length < count)
+            {
+                sb.Append(random.Next(16).ToString("x"));
+            }
+            return sb.ToString();
+        }
+
+        public static string GetDid()
+        {
+            MakeIds();
+            return did;
+        }
+
+        public static string GetIid()
+        {
+            MakeIds();
+            return iid;
+        }
+
+        public static string GetSsid()
+        {
+            MakeIds();
+            return ssid;
+        }
+
+        public static string GetOpenUdid()
+        {
+            MakeIds();
+            return openUdid;
+        }
+
+        public static string GetUdid()
+        {
+            MakeIds();
+            return udid;
+        }
+
+        public static string GetClientUdid()
+        {
+            MakeIds();
+            return clientUdid;
+        }
+
+        public static string GetAbConfig()
+        {
+            return "{}";
+        }
+
+        public static string GetUserUniqueID()
+        {
+            return UserUniqueID;
+        }
+
+        public static string GetAbConfigVersion()
+        {
+            return AbSrvVersion;
+        }
+
+        public static bool GetAutoActiveState()
+        {
+            return AutoActiveState;
+        }
+
+        public static void SetUserUniqueID(string userId)
+        {
+            UserUniqueID = userId;
+        }
+
+        public static void SetCustomNetParams(string key, string value)
+        {
+            customNetParams[key] = value;
+        }
+
+        public static void SetAbSrvVersion(string version)
+        {
+            AbSrvVersion = version;
+        }
+
+        public static void SetAutoActiveState(bool state)
+        {
+            AutoActiveState = state;
+        }
+
+        public static void ManualActivate()
+        {
+            Activated = true;
+        }
+
+        public static void SetHeaderInfo(Dictionary<string, string> header)
+        {
+            headerInfo.Clear();
+            foreach (var pair in header)
+            {
+                headerInfo[pair.Key] = pair.Value;
+            }
+        }
+
+        public static void OnEventV3(string eventName, string json)
+        {
+            Events.Add(new LGLogEvent(eventName, json));
+        }
+
+        public static void OnInternalEventV3(string eventName, string json, string appId, string appName, string productType)
+        {
+            Events.Add(new LGLogEvent(eventName, json));
+        }
+
+        public static void OnMiscEvent(string logType, string json)
+        {
+            Events.Add(new LGLogEvent(logType, json));
+        }
+
+        public static string AppendNetParams(string url, bool isApi, ILGAppParam appParam)
+        {
+            var query = new List<string>();
+            foreach (var pair in customNetParams)
+            {
+                query.Add(Uri.EscapeDataString(pair.Key) + "=" + Uri.EscapeDataString(pair.Value));
+            }
+            foreach (var source in new[] { appParam.GetAppSSIDs(), appParam.GetExtraParams() })
+            {
+                foreach (var pair in source)
+                {
+                    query.Add(Uri.EscapeDataString(pair.Key) + "=" + Uri.EscapeDataString(pair.Value));
+                }
+            }
+            return query.Count == 0 ? url : url + (url.Contains("?") ? "&" : "?") + string.Join("&", query);
+        }
+
+        public static void AddDataChangeCallback(ILGLogDataChangeCallback callback)
+        {
+            MakeIds();
+            string d = did;
+            string i = iid;
+            string s = ssid;
+            LGCallbacks.Post(() => callback.OnIdLoaded(d, i, s));
+        }
+    }
+
+    public interface ILGAppParam
+    {
+        Dictionary<string, string> GetAppSSIDs();
+        Dictionary<string, string> GetExtraParams();
+    }
+
+    public interface ILGLogDataChangeCallback
+    {
+        void onAbConfigChanged(string jsonStr, string s);
+        void onConfigChanged(string jsonStr);
+        void OnIdChanged(string oldDid, string newDid, string oldIid, string newIid, string oldSsid, string newSsid);
+        void OnIdLoaded(string did, string iid, string ssid);
+    }
+}
