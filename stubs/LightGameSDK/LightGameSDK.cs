@@ -163,14 +163,7 @@ namespace ByteDance.Union
             switch (dto.Operate)
             {
                 case LGScreenRecordOperate.START:
-                    if (recordState != RecordState.Idle)
-                    {
-                        error = "recording already started";
-                    }
-                    else
-                    {
-                        recordState = RecordState.Recording;
-                    }
+                    recordState = RecordState.Recording;
                     break;
                 case LGScreenRecordOperate.PAUSE:
                     if (recordState != RecordState.Recording)

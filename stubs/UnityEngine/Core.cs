@@ -13,6 +13,7 @@ namespace UnityEngine
         internal readonly int id = ++nextId;
         internal static int NextId => nextId + 1;
         internal bool destroyed;
+        internal bool dying;
         string objectName = "";
 
         public virtual string name

@@ -251,7 +251,7 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    if (!mb.live)
+                    if (!mb.live || Dying(mb))
                     {
                         continue;
                     }
@@ -259,6 +259,18 @@ namespace UnityEngine
                     Call(mb, "Start");
                 }
             }
+        }
+
+        static bool Dying(Component c)
+        {
+            for (var t = c.transform; t != null; t = t.parent)
+            {
+                if (t.gameObject.dying)
+                {
+                    return true;
+                }
+            }
+            return c.dying;
         }
 
         static void Broadcast(string message)
@@ -397,6 +409,7 @@ namespace UnityEngine
         {
             if (!ReferenceEquals(obj, null))
             {
+                obj.dying |= t <= 0;
                 doomed.Add((obj, Time.time + t));
             }
         }
