@@ -286,6 +286,7 @@ namespace UnityEngine
 
         public static void Frame(float dt)
         {
+            Time.frameCount++;
             RunStarts();
             accumulator += dt;
             float frameTime = Time.time;
@@ -301,7 +302,6 @@ namespace UnityEngine
             }
             Time.time = frameTime + dt;
             Time.deltaTime = dt;
-            Time.frameCount++;
             RunStarts();
             Broadcast("Update");
             foreach (var mb in behaviours.ToArray())
