@@ -231,6 +231,22 @@ namespace Host
 
         static void Game()
         {
+            Make<EventSystem>("EventSystem");
+            var services = Make("Services").transform;
+            services.gameObject.AddComponent<analytics>();
+            var advert = services.gameObject.AddComponent<advertNew>();
+            advert.rewardedID_Android = "reward-code";
+            advert.interstitialID_Android = "interstitial-code";
+            advert.appID_Android = "app-id";
+            advert.channelName_Android = "host";
+            advert.maxTimer = 60;
+            var flyer = Make("AppsFlyerTrackerCallbacks").AddComponent<appsFlyerScript>();
+            flyer.devKey = "dev-key";
+            flyer.androidID = "android-id";
+            flyer.iosID = "ios-id";
+            Make<RateMyAppAdvanced>("RateMyApp");
+            Make<iOSHapticController>("HapticController");
+
             var gc = Make("GlobalControl").AddComponent<GlobalControl>();
             gc.gameObject.AddComponent<AudioSource>();
             gc.devBuild = devBuild;
@@ -257,22 +273,6 @@ namespace Host
             gc.levelupSfx = Clip("LevelUp");
             gc.upgradeBtnTapFx = upgradeTapFxPrefab;
             gc.upgradeFxs = new[] { Particles("UpgradeFx1", gc.transform), Particles("UpgradeFx2", gc.transform) };
-
-            Make<EventSystem>("EventSystem");
-            var services = Make("Services").transform;
-            var advert = services.gameObject.AddComponent<advertNew>();
-            advert.rewardedID_Android = "reward-code";
-            advert.interstitialID_Android = "interstitial-code";
-            advert.appID_Android = "app-id";
-            advert.channelName_Android = "host";
-            advert.maxTimer = 60;
-            services.gameObject.AddComponent<analytics>();
-            var flyer = Make("AppsFlyerTrackerCallbacks").AddComponent<appsFlyerScript>();
-            flyer.devKey = "dev-key";
-            flyer.androidID = "android-id";
-            flyer.iosID = "ios-id";
-            Make<RateMyAppAdvanced>("RateMyApp");
-            Make<iOSHapticController>("HapticController");
 
             BuildWorld(gc);
             BuildUi(gc);
