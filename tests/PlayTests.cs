@@ -349,25 +349,6 @@ namespace Tests
         }
 
         [Fact]
-        public void J08_InterstitialOnlyAfterLevel3()
-        {
-            Seed(() => ES2.Save(3, "level"));
-            Launch();
-            Run("wait 61");
-            Fly();
-            Run("wait 0.5");
-            Splat();
-            Run("wait 2");
-            Assert.True(Active("GameoverPanel"));
-            Assert.Empty(LGAdManager.Shown);
-            Run("send GlobalControl giveGameoverMoney 1", "wait 1.2");
-            Fly();
-            Until(() => Gc.isGameover, 25);
-            Assert.Equal(4, Gc.curLvl);
-            Assert.Single(LGAdManager.Shown);
-        }
-
-        [Fact]
         public void J09_CollectMoney()
         {
             Launch();

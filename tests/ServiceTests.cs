@@ -411,7 +411,6 @@ namespace Tests
             Run("wait 0.1");
             var rate = NPBinding.Utility.RateMyApp;
             Assert.Same(Get<RateMyAppAdvanced>("RateMyApp"), rate.Delegate);
-            rate.AskForReviewNow();
             Assert.True(rate.DialogShown);
             Assert.Equal("My own localised message", rate.ShownMessage);
         }

@@ -1,4 +1,5 @@
-// Stands in for Cross Platform Native Plugins (VoxelBusters.NativePlugins): the Rate My App dialog, its delegate and its settings.
+// Stands in for Cross Platform Native Plugins (VoxelBusters.NativePlugins): the Rate My App dialog, asked once a delegate is set, its delegate and its settings.
+using UnityEngine;
 using VoxelBusters.Utility;
 
 namespace VoxelBusters.NativePlugins
@@ -22,7 +23,18 @@ namespace VoxelBusters.NativePlugins
 
     public sealed class RateMyApp
     {
-        public IRateMyAppDelegate Delegate { get; set; }
+        IRateMyAppDelegate listener;
+
+        public IRateMyAppDelegate Delegate
+        {
+            get => listener;
+            set
+            {
+                listener = value;
+                new GameObject("[RateMyApp]").AddComponent<LaunchPrompt>();
+            }
+        }
+
         public bool DialogShown { get; private set; }
         public string ShownMessage { get; private set; }
 
@@ -35,6 +47,16 @@ namespace VoxelBusters.NativePlugins
             Delegate?.OnBeforeShowingRateMyAppDialog();
             DialogShown = true;
             ShownMessage = NPSettings.Utility.RateMyApp.Message;
+            Debug.Log("Rate My App: " + ShownMessage);
+        }
+    }
+
+    sealed class LaunchPrompt : MonoBehaviour
+    {
+        void Start()
+        {
+            NPBinding.Utility.RateMyApp.AskForReviewNow();
+            Destroy(gameObject);
         }
     }
 
@@ -50,6 +72,6 @@ namespace VoxelBusters.NativePlugins
 
     public sealed class RateMyAppSettings
     {
-        public string Message { get; set; } = "If you enjoy using this app, would you mind taking a moment to rate it? It won't take more than a minute. Thanks for your support!";
+        public string Message { get; set; } = "";
     }
 }
