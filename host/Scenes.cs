@@ -280,7 +280,7 @@ namespace Host
 
         static void BuildWorld(GlobalControl gc)
         {
-            var camera = Make("Main Camera");
+            var camera = Make("MainCamera");
             camera.transform.position = new Vector3(0, 8, -12);
             camera.AddComponent<Camera>().fieldOfView = 92;
             camera.AddComponent<VignetteAndChromaticAberration>().enabled = false;

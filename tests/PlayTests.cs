@@ -156,7 +156,7 @@ namespace Tests
         public void J03_StartARun()
         {
             Launch();
-            var cam = Obj("Main Camera").transform;
+            var cam = Obj("MainCamera").transform;
             Run("wait 0.5");
             var initial = cam.rotation;
             Run("send GlobalControl StartGame");
@@ -192,7 +192,7 @@ namespace Tests
             Assert.False(Hero.rb.isKinematic);
             Assert.True(Hero.launched);
             Assert.False(Active("FakeCharacter"));
-            Assert.Same(Hero.transform, Get<CameraControl>("Main Camera").target);
+            Assert.Same(Hero.transform, Get<CameraControl>("MainCamera").target);
             Assert.True(Get<AudioSource>("LaunchSnd").isPlaying);
             Assert.Contains("ImpactHeavy", iOSHapticController.instance.Felt);
             Run("axis Horizontal -1", "wait 1");
@@ -220,8 +220,8 @@ namespace Tests
             Assert.InRange(Get<Image>("StaminaBar").fillAmount, 0.2f, 0.8f);
             Assert.InRange(Hero.flyTime, 0.1f, 2.9f);
             Assert.True(Gc.wind.volume > 0.1f);
-            Assert.InRange(Obj("Main Camera").transform.position.z, Hero.transform.position.z - 20, Hero.transform.position.z);
-            var vignette = Get<VignetteAndChromaticAberration>("Main Camera");
+            Assert.InRange(Obj("MainCamera").transform.position.z, Hero.transform.position.z - 20, Hero.transform.position.z);
+            var vignette = Get<VignetteAndChromaticAberration>("MainCamera");
             Assert.False(vignette.enabled);
             Run("wait 1");
             Assert.True(Gc.distance > d + 40);
@@ -233,7 +233,7 @@ namespace Tests
             Hero.rb.velocity = new Vector3(0, 0, 180);
             Run("wait 0.2");
             Assert.True(vignette.enabled);
-            Assert.True(Obj("Main Camera").GetComponent<Camera>().fieldOfView > 95);
+            Assert.True(Obj("MainCamera").GetComponent<Camera>().fieldOfView > 95);
         }
 
         [Fact]
