@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using ByteDance.Union;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
