@@ -543,7 +543,7 @@ public class GlobalControl : MonoBehaviour {
         {
             // Mask 16 doubles base stamina and the stamina booster doubles it again. For example,
             // base 10 with both becomes 40 s.
-            stamina = (float)((_gameStats.stamina * (ES2.Exists("equippedMask") ? ES2.Load<int>("equippedMask") == 16 ? 2 : 1 : 1)) * (ES2.Exists("staminaBooster") ? 2 : 1));
+            stamina = ((float)_gameStats.stamina * (ES2.Exists("equippedMask") ? ES2.Load<int>("equippedMask") == 16 ? 2 : 1 : 1)) * (ES2.Exists("staminaBooster") ? 2 : 1);
             originalStamina = stamina;
         }
 
@@ -1110,7 +1110,7 @@ public class GlobalControl : MonoBehaviour {
         // with the previous mask.
         if(id == 16)
         {
-            stamina = (float)((_gameStats.stamina * (ES2.Exists("equippedMask") ? ES2.Load<int>("equippedMask") == 16 ? 2 : 1 : 1)) * (ES2.Exists("staminaBooster") ? 2 : 1));
+            stamina = ((float)_gameStats.stamina * (ES2.Exists("equippedMask") ? ES2.Load<int>("equippedMask") == 16 ? 2 : 1 : 1)) * (ES2.Exists("staminaBooster") ? 2 : 1);
             originalStamina = stamina;
         }
         StartGame();

@@ -1,7 +1,6 @@
 // Stand-in for the Light Game SDK's log manager (ByteDance.Union.LGLogManager): events, device ids and reporting settings.
 using System;
 using System.Collections.Generic;
-using System.Text;
 using UnityEngine;
 
 namespace ByteDance.Union
@@ -10,7 +9,6 @@ namespace ByteDance.Union
 
     public static class LGLogManager
     {
-        static readonly System.Random random = new System.Random();
         static readonly Dictionary<string, string> customNetParams = new Dictionary<string, string>();
         static readonly Dictionary<string, string> headerInfo = new Dictionary<string, string>();
         static string did;
@@ -49,33 +47,12 @@ namespace ByteDance.Union
             {
                 return;
             }
-            did = Digits(19);
-            iid = Digits(19);
+            did = Guid.NewGuid().ToString("N");
+            iid = Guid.NewGuid().ToString("N");
             ssid = Guid.NewGuid().ToString();
-            openUdid = Hex(16);
-            udid = Hex(16);
+            openUdid = Guid.NewGuid().ToString("N");
+            udid = Guid.NewGuid().ToString("N");
             clientUdid = Guid.NewGuid().ToString();
-        }
-
-        static string Digits(int count)
-        {
-            var sb = new StringBuilder();
-            sb.Append(random.Next(1, 10));
-            while (sb.Length < count)
-            {
-                sb.Append(random.Next(10));
-            }
-            return sb.ToString();
-        }
-
-        static string Hex(int count)
-        {
-            var sb = new StringBuilder();
-            while (sb.Length < count)
-            {
-                sb.Append(random.Next(16).ToString("x"));
-            }
-            return sb.ToString();
         }
 
         public static string GetDid()

@@ -8,50 +8,10 @@ namespace UnityEngine
 {
     public enum SystemLanguage
     {
-        Afrikaans,
-        Arabic,
-        Basque,
-        Belarusian,
-        Bulgarian,
-        Catalan,
-        Chinese,
-        Czech,
-        Danish,
-        Dutch,
-        English,
-        Estonian,
-        Faroese,
-        Finnish,
-        French,
-        German,
-        Greek,
-        Hebrew,
-        Hugarian,
-        Icelandic,
-        Indonesian,
-        Italian,
-        Japanese,
-        Korean,
-        Latvian,
-        Lithuanian,
-        Norwegian,
-        Polish,
-        Portuguese,
-        Romanian,
-        Russian,
-        SerboCroatian,
-        Slovak,
-        Slovenian,
-        Spanish,
-        Swedish,
-        Thai,
-        Turkish,
-        Ukrainian,
-        Vietnamese,
-        ChineseSimplified,
-        ChineseTraditional,
-        Unknown,
-        Hungarian = Hugarian
+        Chinese = 6,
+        English = 10,
+        ChineseSimplified = 40,
+        ChineseTraditional = 41
     }
 
     public static class Application
@@ -153,10 +113,7 @@ namespace UnityEngine
 
         public static void DeleteKey(string key)
         {
-            var s = Current;
-            s.ints.Remove(key);
-            s.floats.Remove(key);
-            s.strings.Remove(key);
+            DeleteOthers(key);
             Save();
         }
 
@@ -270,46 +227,32 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-
         public HeaderAttribute(string header)
         {
-            this.header = header;
         }
     }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class SpaceAttribute : Attribute
     {
-        public readonly float height;
-
         public SpaceAttribute(float height)
         {
-            this.height = height;
         }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute
     {
-        public readonly float min;
-        public readonly float max;
-
         public RangeAttribute(float min, float max)
         {
-            this.min = min;
-            this.max = max;
         }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0;
-
         public RequireComponent(Type requiredComponent)
         {
-            m_Type0 = requiredComponent;
         }
     }
 
