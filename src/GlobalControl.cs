@@ -766,6 +766,8 @@ public class GlobalControl : MonoBehaviour {
         };
         analytics.instance.trackEvent("gt_start_play", data, "tiktok");
 
+        stamina = ((float)_gameStats.stamina * (ES2.Exists("equippedMask") ? ES2.Load<int>("equippedMask") == 16 ? 2 : 1 : 1)) * (ES2.Exists("staminaBooster") ? 2 : 1);
+        originalStamina = stamina;
         menuOn = false;
         menuPanel.SetActive(false);
         menuSkinTrialPanel.SetActive(false);
@@ -1106,13 +1108,6 @@ public class GlobalControl : MonoBehaviour {
             }
         }
         menuSkinTrialPanel.SetActive(false);
-        // Starting a run with mask 16 must recompute stamina now, because loadData already set it
-        // with the previous mask.
-        if(id == 16)
-        {
-            stamina = ((float)_gameStats.stamina * (ES2.Exists("equippedMask") ? ES2.Load<int>("equippedMask") == 16 ? 2 : 1 : 1)) * (ES2.Exists("staminaBooster") ? 2 : 1);
-            originalStamina = stamina;
-        }
         StartGame();
     }
 

@@ -170,6 +170,7 @@ public class LevelChunkManager : MonoBehaviour {
 
 		// move all clouds back
 		foreach ( Transform item in PoolBoss.PoolItemInfoByName( "clouds02" ).SpawnedClones ) item.Translate( 0f, 0f, distanceLimit * -2f, Space.World );
+		foreach ( Transform item in PoolBoss.PoolItemInfoByName( airObstaclePrefab.name ).SpawnedClones ) item.Translate( 0f, 0f, distanceLimit * -2f, Space.World );
 
 		// move finish line back
 		finishLine.Translate( 0f, 0f, distanceLimit * -2f, Space.World );

@@ -40,8 +40,9 @@ public class missionManager : MonoBehaviour {
 
     public void checkForUnlock()
     {
-        // Runs every mask through updateStats in unlock mode, which also increments the unlocked
-        // count.
+        // Runs every mask through updateStats in unlock mode, which counts the unlocked masks
+        // from 0.
+        numberOfMasksUnlocked = 0;
         for (int i = 0; i < masks.childCount; i++)
         {
 			updateStats(i,true);
@@ -108,9 +109,7 @@ public class missionManager : MonoBehaviour {
 		// if the mission is completed show the equip button, otherwise show the mission progress
 		if (curProgress >= target[id] || ES2.Exists("mission_" + id))
         {
-            // The field is never reset here, so calling checkForUnlock again counts the same masks
-            // twice.
-            numberOfMasksUnlocked++;
+            if (checkingForUnlock) numberOfMasksUnlocked++;
 
 			// change equip btn
 			equipBtn.SetActive(true);

@@ -186,6 +186,7 @@ namespace Tests
                     Assert.InRange(Z("FinishLine"), -2710, -2690);
                     var chunks = Chunks();
                     Assert.InRange(Z("Character"), chunks[0].transform.position.z, chunks[^1].transform.position.z + chunks[^1].length);
+                    Assert.All(PoolBoss.PoolItemInfoByName("AirObstacle").SpawnedClones, t => Assert.InRange(t.position.z - Z("Character"), -50, 400));
                 }
             });
             Assert.True(shifted);
@@ -270,6 +271,8 @@ namespace Tests
             Assert.True(Worn(1));
             Assert.Equal(1, ES2.Load<int>("equippedMask"));
             Assert.True(Active("MenuPanel"));
+            Run("send GlobalControl showShop", "send ScrollSnapRect SetPage 0", "send ScrollSnapRect SetPage 1", "send ScrollSnapRect SetPage 0");
+            Assert.False(ES2.Exists("maskCountTracking?tag=5"));
         }
 
         [Fact]
@@ -327,6 +330,14 @@ namespace Tests
             Assert.True(Worn(16));
             Assert.False(Active("MenuSkinTrialPanel"));
             Assert.True(Active("GamePanel"));
+            Near(10, Gc.stamina, 0.01);
+        }
+
+        [Fact]
+        public void StaminaIsWorkedOutWhenARunStarts()
+        {
+            Boot();
+            Run("wait 3", "send GlobalControl showRewardedAd staminaBooster", "wait 1.5", "send GlobalControl StartGame");
             Near(10, Gc.stamina, 0.01);
         }
 
