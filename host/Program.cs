@@ -45,6 +45,10 @@ namespace Host
                 {
                     Console.Error.WriteLine("error: " + e.Message);
                 }
+                if (UnityEngine.Application.QuitRequested)
+                {
+                    break;
+                }
             }
             return 0;
         }

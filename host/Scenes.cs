@@ -261,6 +261,8 @@ namespace Host
             gc.sideLodDist = 150 * 150;
             gc.makeLevelsContinous = false;
             gc.wind = Sound("Wind", gc.transform);
+            gc.wind.loop = true;
+            gc.wind.Play();
             gc.holeFallSnd = Sound("HoleFall", gc.transform);
             gc.skyboxTopColor = new[] { new Color(0.3f, 0.6f, 1f), new Color(1f, 0.6f, 0.3f), new Color(0.5f, 0.3f, 0.8f), new Color(0.2f, 0.8f, 0.5f), new Color(0.9f, 0.9f, 0.4f) };
             gc.skyboxBottomColor = new[] { new Color(0.8f, 0.9f, 1f), new Color(1f, 0.85f, 0.7f), new Color(0.8f, 0.7f, 0.9f), new Color(0.7f, 1f, 0.8f), new Color(1f, 1f, 0.8f) };

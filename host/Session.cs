@@ -7,6 +7,7 @@ using System.Text;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityStandardAssets.ImageEffects;
 
 namespace Host
 {
@@ -18,6 +19,7 @@ namespace Host
         public Session(string saveDir, int scene = 0, int seed = 0, bool dev = false, TextWriter output = null)
         {
             this.output = output ?? Console.Out;
+            Debug.Output = this.output;
             Engine.Reset();
             Directory.CreateDirectory(saveDir);
             Application.persistentDataPath = Path.GetFullPath(saveDir);
@@ -52,7 +54,14 @@ namespace Host
                     Wait(Number(args[1]));
                     break;
                 case "send":
-                    Object(args[1]).SendMessage(args[2], args.Length > 3 ? Argument(args[3]) : null);
+                    if (args[2] == "SetActive")
+                    {
+                        Object(args[1]).SetActive(bool.Parse(args[3]));
+                    }
+                    else
+                    {
+                        Object(args[1]).SendMessage(args[2], args.Length > 3 ? Argument(args[3]) : null);
+                    }
                     break;
                 case "axis":
                     Input.SetAxis(args[1], Number(args[2]));
@@ -112,9 +121,10 @@ namespace Host
             sb.Append(" active=").Append(go.activeInHierarchy);
             var tmp = go.GetComponent<TextMeshProUGUI>();
             var text = go.GetComponent<Text>();
-            if (tmp != null || text != null)
+            var field = go.GetComponent<InputField>();
+            if (tmp != null || text != null || field != null)
             {
-                sb.Append(" text=\"").Append(tmp != null ? tmp.text : text.text).Append('"');
+                sb.Append(" text=\"").Append(tmp != null ? tmp.text : text != null ? text.text : field.text).Append('"');
             }
             var slider = go.GetComponent<Slider>();
             if (slider != null)
@@ -127,7 +137,50 @@ namespace Host
                 sb.Append(" fill=").Append(image.fillAmount.ToString(CultureInfo.InvariantCulture));
             }
             sb.Append(" position=").Append(go.transform.position);
+            sb.Append(" rotation=").Append(go.transform.rotation.eulerAngles);
+            var camera = go.GetComponent<Camera>();
+            if (camera != null)
+            {
+                sb.Append(" fov=").Append(Format(camera.fieldOfView));
+            }
+            var material = go.GetComponent<Renderer>()?.sharedMaterial;
+            if (material != null)
+            {
+                sb.Append(" color=").Append(material.color);
+            }
+            var vignette = go.GetComponent<VignetteAndChromaticAberration>();
+            if (vignette != null)
+            {
+                sb.Append(" vignette=").Append(vignette.enabled);
+            }
+            var toggle = go.GetComponent<Toggle>();
+            Selectable control = toggle != null ? toggle : go.GetComponent<Button>();
+            if (control != null)
+            {
+                sb.Append(" interactable=").Append(control.interactable);
+            }
+            if (toggle != null)
+            {
+                sb.Append(" isOn=").Append(toggle.isOn);
+            }
+            var group = go.GetComponent<CanvasGroup>();
+            if (group != null)
+            {
+                sb.Append(" alpha=").Append(Format(group.alpha)).Append(" interactable=").Append(group.interactable);
+            }
+            var audio = go.GetComponent<AudioSource>();
+            if (audio != null)
+            {
+                sb.Append(" sound=").Append(audio.isPlaying ? "playing" : "stopped").Append(" volume=").Append(Format(audio.volume));
+            }
+            var particles = go.GetComponent<ParticleSystem>();
+            if (particles != null)
+            {
+                sb.Append(" particles=").Append(particles.isPlaying ? "playing" : "stopped").Append(" emission=").Append(particles.emission.enabled ? "on" : "off");
+            }
             return sb.ToString();
         }
+
+        static string Format(float f) => f.ToString("0.###", CultureInfo.InvariantCulture);
     }
 }

@@ -475,7 +475,7 @@ namespace Tests
             Run("send GdprPanel togglePlayBtn", "send GdprPanel showPrivacyPolicy");
             Assert.True(Get<Button>("PlayButton").interactable);
             Assert.True(Active("MainToggle/On"));
-            Assert.Equal(new[] { "https://www.studio.example/privacy" }, Application.OpenedUrls);
+            Assert.Contains("Open URL: https://www.studio.example/privacy", Output.ToString());
             Run("send GdprPanel setGDPR");
             Assert.False(Active("GdprPanel"));
             Assert.False(ES2.Load<bool>("gdpr?tag=adTracking"));
@@ -536,10 +536,10 @@ namespace Tests
             for (int n = 1; n <= 7; n++)
             {
                 Boot();
-                reviews.Add(iOSReviewRequest.Requests);
+                reviews.Add(Output.ToString().Split("Store review requested").Length - 1);
                 Assert.Equal(n > 1, ES2.Exists("day?tag=count"));
             }
-            Assert.Equal(new[] { 0, 0, 0, 0, 0, 1, 0 }, reviews);
+            Assert.Equal(new[] { 0, 0, 0, 0, 0, 1, 1 }, reviews);
             Assert.Equal(1, ES2.Load<int>("sessionCount"));
             ES2.Save(DateTime.Now.AddDays(-3.5), "day?tag=origin");
             Boot();

@@ -34,18 +34,9 @@ namespace Tests
 
         string Logged(params string[] lines)
         {
-            var old = Console.Out;
-            var w = new StringWriter();
-            Console.SetOut(w);
-            try
-            {
-                Run(lines);
-            }
-            finally
-            {
-                Console.SetOut(old);
-            }
-            return w.ToString();
+            int start = Output.GetStringBuilder().Length;
+            Run(lines);
+            return Output.ToString().Substring(start);
         }
 
         static Dictionary<string, string> Lg(string name, int index = 0)
@@ -327,10 +318,7 @@ namespace Tests
             Assert.Equal("OnNativeAdLoad", Text("Information"));
             Run("send Example LoadNativeNannerAd");
             Assert.Equal("广告已经加载", Text("Information"));
-            Run("send Example ShowNativeNannerAd");
-            var banner = Assert.Single(com.bytedance.android.NativeAdManager.ShownBanners);
-            Assert.Equal("901121423", banner.CodeId);
-            Assert.Equal(600, banner.Width);
+            Assert.Contains("Native banner shown: 901121423 600x", Logged("send Example ShowNativeNannerAd"));
 
             Run("send Example LoadRewardAdH", "wait 0.1");
             Assert.Equal("OnRewardVideoAdLoad", Text("Information"));
@@ -408,11 +396,9 @@ namespace Tests
         public void J27_RateMyApp()
         {
             Launch(1);
-            Run("wait 0.1");
-            var rate = NPBinding.Utility.RateMyApp;
-            Assert.Same(Get<RateMyAppAdvanced>("RateMyApp"), rate.Delegate);
-            Assert.True(rate.DialogShown);
-            Assert.Equal("My own localised message", rate.ShownMessage);
+            Run("wait 0.1", "load 1", "wait 0.1");
+            Assert.Same(Get<RateMyAppAdvanced>("RateMyApp"), NPBinding.Utility.RateMyApp.Delegate);
+            Assert.Single(Output.ToString().Split('\n'), l => l == "Rate My App: My own localised message");
         }
     }
 }

@@ -77,15 +77,9 @@ namespace com.bytedance.android
     {
         static NativeAdManager instance;
 
-        public static readonly List<NativeAd> ShownBanners = new List<NativeAd>();
-
         static NativeAdManager()
         {
-            Engine.Resetting += () =>
-            {
-                instance = null;
-                ShownBanners.Clear();
-            };
+            Engine.Resetting += () => instance = null;
         }
 
         public static NativeAdManager getNativeAdManager()
@@ -99,7 +93,7 @@ namespace com.bytedance.android
 
         public void showNativeBannerAd(com.unity3d.player.UnityPlayerActivity activity, NativeAd ad)
         {
-            ShownBanners.Add(ad);
+            Debug.Log("Native banner shown: " + ad.CodeId + " " + ad.Width + "x" + ad.Height);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Light Game SDK's log manager (ByteDance.Union.LGLogManager): events, device ids and reporting settings.
+// Stand-in for the Light Game SDK's log manager (ByteDance.Union.LGLogManager): events (each printed), device ids and reporting settings.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -148,16 +148,19 @@ namespace ByteDance.Union
         public static void OnEventV3(string eventName, string json)
         {
             Events.Add(new LGLogEvent(eventName, json));
+            Debug.Log("Light Game log: " + eventName + " " + json);
         }
 
         public static void OnInternalEventV3(string eventName, string json, string appId, string appName, string productType)
         {
             Events.Add(new LGLogEvent(eventName, json));
+            Debug.Log("Light Game log: " + eventName + " " + json);
         }
 
         public static void OnMiscEvent(string logType, string json)
         {
             Events.Add(new LGLogEvent(logType, json));
+            Debug.Log("Light Game log: " + logType + " " + json);
         }
 
         public static string AppendNetParams(string url, bool isApi, ILGAppParam appParam)

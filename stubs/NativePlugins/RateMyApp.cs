@@ -1,4 +1,4 @@
-// Stands in for Cross Platform Native Plugins (VoxelBusters.NativePlugins): the Rate My App dialog, asked once a delegate is set, its delegate and its settings.
+// Stands in for Cross Platform Native Plugins (VoxelBusters.NativePlugins): the Rate My App dialog, asked once a launch after a delegate is set, its delegate and its settings.
 using UnityEngine;
 using VoxelBusters.Utility;
 
@@ -24,6 +24,7 @@ namespace VoxelBusters.NativePlugins
     public sealed class RateMyApp
     {
         IRateMyAppDelegate listener;
+        bool prompted;
 
         public IRateMyAppDelegate Delegate
         {
@@ -31,12 +32,13 @@ namespace VoxelBusters.NativePlugins
             set
             {
                 listener = value;
-                new GameObject("[RateMyApp]").AddComponent<LaunchPrompt>();
+                if (!prompted)
+                {
+                    prompted = true;
+                    new GameObject("[RateMyApp]").AddComponent<LaunchPrompt>();
+                }
             }
         }
-
-        public bool DialogShown { get; private set; }
-        public string ShownMessage { get; private set; }
 
         public void AskForReviewNow()
         {
@@ -45,14 +47,17 @@ namespace VoxelBusters.NativePlugins
                 return;
             }
             Delegate?.OnBeforeShowingRateMyAppDialog();
-            DialogShown = true;
-            ShownMessage = NPSettings.Utility.RateMyApp.Message;
-            Debug.Log("Rate My App: " + ShownMessage);
+            Debug.Log("Rate My App: " + NPSettings.Utility.RateMyApp.Message);
         }
     }
 
     sealed class LaunchPrompt : MonoBehaviour
     {
+        void Awake()
+        {
+            DontDestroyOnLoad(gameObject);
+        }
+
         void Start()
         {
             NPBinding.Utility.RateMyApp.AskForReviewNow();

@@ -16,14 +16,12 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static readonly List<string> OpenedUrls = new List<string>();
         public static bool QuitRequested;
 
         static Application()
         {
             Engine.Resetting += () =>
             {
-                OpenedUrls.Clear();
                 QuitRequested = false;
                 systemLanguage = SystemLanguage.English;
                 targetFrameRate = -1;
@@ -37,7 +35,7 @@ namespace UnityEngine
 
         public static void OpenURL(string url)
         {
-            OpenedUrls.Add(url);
+            Debug.Log("Open URL: " + url);
         }
 
         public static void Quit()
@@ -53,19 +51,21 @@ namespace UnityEngine
 
     public static class Debug
     {
+        public static TextWriter Output { get; set; } = Console.Out;
+
         public static void Log(object message)
         {
-            Console.Out.WriteLine(Text(message));
+            Output.WriteLine(Text(message));
         }
 
         public static void LogError(object message)
         {
-            Console.Out.WriteLine(Text(message));
+            Output.WriteLine(Text(message));
         }
 
         public static void LogFormat(string format, params object[] args)
         {
-            Console.Out.WriteLine(string.Format(format, args));
+            Output.WriteLine(string.Format(format, args));
         }
 
         static string Text(object message) => message == null ? "Null" : message.ToString();

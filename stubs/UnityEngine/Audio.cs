@@ -15,6 +15,7 @@ namespace UnityEngine
         float pitchLevel = 1f;
 
         public AudioClip clip { get; set; }
+        public bool loop { get; set; }
         public IReadOnlyList<AudioClip> OneShots => oneShots;
         public bool isPlaying { get; private set; }
 

@@ -132,6 +132,38 @@ namespace UnityEngine
 
         public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                float sinX = Mathf.Clamp(2f * (w * x - y * z), -1f, 1f);
+                float ex = (float)Math.Asin(sinX);
+                float ey;
+                float ez;
+                if (Math.Abs(sinX) > 0.99999f)
+                {
+                    ey = (float)Math.Atan2(2f * (w * y - x * z), 1f - 2f * (y * y + z * z));
+                    ez = 0f;
+                }
+                else
+                {
+                    ey = (float)Math.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y));
+                    ez = (float)Math.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z));
+                }
+                return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
+            }
+        }
+
+        static float Degrees(float radians)
+        {
+            float d = radians * Mathf.Rad2Deg;
+            if (d < 0)
+            {
+                d += 360f;
+            }
+            return d >= 360f ? 0f : d + 0f;
+        }
+
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
             a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
