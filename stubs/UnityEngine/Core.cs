@@ -22,8 +22,6 @@ namespace UnityEngine
             set => objectName = value;
         }
 
-        public int GetInstanceID() => id;
-
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 
         public static bool operator ==(Object a, Object b)
@@ -44,11 +42,6 @@ namespace UnityEngine
             Engine.ScheduleDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            Engine.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;
@@ -58,11 +51,9 @@ namespace UnityEngine
             }
         }
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, null, null);
+        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, null);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, position, rotation, null);
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, null, null, parent);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, position, rotation);
 
         internal Object ShallowCopy() => (Object)MemberwiseClone();
     }
@@ -80,19 +71,9 @@ namespace UnityEngine
             set => owner.name = value;
         }
 
-        public string tag
-        {
-            get => owner.tag;
-            set => owner.tag = value;
-        }
-
         public bool CompareTag(string t) => owner.CompareTag(t);
         public T GetComponent<T>() => owner.GetComponent<T>();
-        public Component GetComponent(Type type) => owner.GetComponent(type);
-        public T[] GetComponents<T>() => owner.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null) => owner.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -199,10 +180,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name, params Type[] componentTypes)
         {
             this.name = name;
@@ -216,7 +193,6 @@ namespace UnityEngine
         }
 
         public Transform transform => tr;
-        public GameObject gameObject => this;
         public bool activeSelf => activeFlag;
         public bool activeInHierarchy => activeFlag && (tr.parent == null || tr.parent.gameObject.activeInHierarchy);
         internal bool IsAsset => tr.root.gameObject.asset;
@@ -258,37 +234,6 @@ namespace UnityEngine
                 }
             }
             return default;
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (var c in components)
-            {
-                if (!c.destroyed && type.IsInstanceOfType(c))
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
-        public T[] GetComponents<T>()
-        {
-            var list = new List<T>();
-            foreach (var c in components)
-            {
-                if (!c.destroyed && c is T t)
-                {
-                    list.Add(t);
-                }
-            }
-            return list.ToArray();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            var all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default;
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -373,10 +318,6 @@ namespace UnityEngine
             if (value == null || type.IsInstanceOfType(value))
             {
                 return value;
-            }
-            if (value is GameObject g && typeof(Component).IsAssignableFrom(type))
-            {
-                return g.GetComponent(type);
             }
             if (value is string s && type == typeof(bool))
             {

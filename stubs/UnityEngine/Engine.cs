@@ -480,7 +480,7 @@ namespace UnityEngine
             c.destroyed = true;
         }
 
-        internal static Object Clone(Object original, Vector3? position, Quaternion? rotation, Transform parent)
+        internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
             if (original is GameObject || original is Component)
             {
@@ -504,10 +504,6 @@ namespace UnityEngine
                     var t = copy.transform;
                     t.localPosition = position ?? srcRoot.transform.position;
                     t.localRotation = rotation ?? srcRoot.transform.rotation;
-                    if (parent != null)
-                    {
-                        t.SetParent(parent, position.HasValue);
-                    }
                 }
                 finally
                 {
