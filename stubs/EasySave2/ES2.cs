@@ -37,23 +37,10 @@ public static class ES2
 
     public static void Delete(string path)
     {
-        var (file, tag) = Parse(path);
-        var values = Read(file);
-        if (values == null)
+        string full = FullPath(Parse(path).file);
+        if (File.Exists(full))
         {
-            return;
-        }
-        if (tag != null)
-        {
-            values.Remove(tag);
-        }
-        if (tag == null || values.Count == 0)
-        {
-            File.Delete(FullPath(file));
-        }
-        else
-        {
-            Write(file, values);
+            File.Delete(full);
         }
     }
 

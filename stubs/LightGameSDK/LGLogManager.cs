@@ -10,7 +10,6 @@ namespace ByteDance.Union
     public static class LGLogManager
     {
         static readonly Dictionary<string, string> customNetParams = new Dictionary<string, string>();
-        static readonly Dictionary<string, string> headerInfo = new Dictionary<string, string>();
         static string did;
         static string iid;
         static string ssid;
@@ -19,8 +18,6 @@ namespace ByteDance.Union
         static string clientUdid;
 
         public static readonly List<LGLogEvent> Events = new List<LGLogEvent>();
-        public static IReadOnlyDictionary<string, string> CustomNetParams => customNetParams;
-        public static IReadOnlyDictionary<string, string> HeaderInfo => headerInfo;
         public static string UserUniqueID { get; private set; }
         public static string AbSrvVersion { get; private set; }
         public static bool AutoActiveState { get; private set; } = true;
@@ -31,7 +28,6 @@ namespace ByteDance.Union
             Engine.Resetting += () =>
             {
                 customNetParams.Clear();
-                headerInfo.Clear();
                 did = null;
                 Events.Clear();
                 UserUniqueID = null;
@@ -138,11 +134,6 @@ namespace ByteDance.Union
 
         public static void SetHeaderInfo(Dictionary<string, string> header)
         {
-            headerInfo.Clear();
-            foreach (var pair in header)
-            {
-                headerInfo[pair.Key] = pair.Value;
-            }
         }
 
         public static void OnEventV3(string eventName, string json)

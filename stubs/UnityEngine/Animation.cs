@@ -7,7 +7,6 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         ImmutableList<string> triggers = ImmutableList<string>.Empty;
-        ImmutableDictionary<string, float> floats = ImmutableDictionary<string, float>.Empty;
 
         public IReadOnlyList<string> Triggers => triggers;
 
@@ -18,10 +17,7 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value)
         {
-            floats = floats.SetItem(name, value);
         }
-
-        public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
     }
 
     public struct SoftJointLimit

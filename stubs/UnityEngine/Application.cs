@@ -121,8 +121,6 @@ namespace UnityEngine
 
         public static float GetFloat(string key, float defaultValue = 0f) => Current.floats.TryGetValue(key, out float v) ? v : defaultValue;
 
-        public static string GetString(string key, string defaultValue = "") => Current.strings.TryGetValue(key, out string v) ? v : defaultValue;
-
         public static void SetInt(string key, int value)
         {
             DeleteOthers(key);

@@ -1,7 +1,4 @@
 // Stand-in for Unity's audio components: AudioSource, AudioClip and AudioListener.
-using System.Collections.Generic;
-using System.Collections.Immutable;
-
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -10,12 +7,9 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        ImmutableList<AudioClip> oneShots = ImmutableList<AudioClip>.Empty;
         float volumeLevel = 1f;
-        float pitchLevel = 1f;
 
         public AudioClip clip { get; set; }
-        public IReadOnlyList<AudioClip> OneShots => oneShots;
         public bool isPlaying { get; private set; }
 
         public float volume
@@ -24,11 +18,7 @@ namespace UnityEngine
             set => volumeLevel = Mathf.Clamp01(value);
         }
 
-        public float pitch
-        {
-            get => pitchLevel;
-            set => pitchLevel = Mathf.Clamp(value, -3f, 3f);
-        }
+        public float pitch { get; set; } = 1f;
 
         public void Play()
         {
@@ -45,10 +35,6 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
         {
-            if (isActiveAndEnabled)
-            {
-                oneShots = oneShots.Add(clip);
-            }
         }
     }
 

@@ -66,8 +66,6 @@ namespace UnityEngine
             scenes.Add(builder);
         }
 
-        public static int SceneCount => scenes.Count;
-
         public static GameObject CreatePrefab(string name)
         {
             var go = new GameObject(name);

@@ -15,16 +15,10 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0,
         FreezePositionX = 2,
         FreezePositionY = 4,
         FreezePositionZ = 8,
-        FreezeRotationX = 16,
-        FreezeRotationY = 32,
-        FreezeRotationZ = 64,
-        FreezePosition = 14,
-        FreezeRotation = 112,
-        FreezeAll = 126
+        FreezeRotation = 112
     }
 
     public struct LayerMask
@@ -167,7 +161,6 @@ namespace UnityEngine
     {
         public Vector3 relativeVelocity { get; }
         public ContactPoint[] contacts { get; }
-        public Collider collider => contacts[0].otherCollider;
 
         public Collision(Collider self, Collider other, Vector3 relativeVelocity, Vector3 point, Vector3 normal)
         {
@@ -182,7 +175,6 @@ namespace UnityEngine
         public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
         public Collider collider { get; internal set; }
-        public Transform transform => collider?.transform;
     }
 
     public static class Physics

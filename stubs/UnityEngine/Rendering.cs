@@ -31,7 +31,6 @@ namespace UnityEngine
     public class Material : Object
     {
         ImmutableDictionary<string, Color> colors = ImmutableDictionary<string, Color>.Empty;
-        ImmutableDictionary<string, Vector4> vectors = ImmutableDictionary<string, Vector4>.Empty;
 
         public Color color
         {
@@ -46,11 +45,8 @@ namespace UnityEngine
             colors = colors.SetItem(name, value);
         }
 
-        public Vector4 GetVector(string name) => vectors.TryGetValue(name, out Vector4 v) ? v : default;
-
         public void SetVector(string name, Vector4 value)
         {
-            vectors = vectors.SetItem(name, value);
         }
     }
 
