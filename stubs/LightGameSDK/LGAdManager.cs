@@ -109,15 +109,11 @@ namespace ByteDance.Union
 
     public sealed class LGRewardVideoAdDTO : LGBaseConfigAdDTO
     {
-        internal string UserID { get; private set; }
         internal string RewardName { get; private set; }
         internal int RewardAmount { get; private set; }
-        internal string Extra { get; private set; }
-        internal int Orientation { get; private set; }
 
         public void SetUserID(string userId)
         {
-            UserID = userId;
         }
 
         public void SetRewardName(string name)
@@ -132,22 +128,17 @@ namespace ByteDance.Union
 
         public void SetExtra(string extra)
         {
-            Extra = extra;
         }
 
         public void SetVideoPlayOrientation(int orientation)
         {
-            Orientation = orientation;
         }
     }
 
     public sealed class LGFullScreenVideoAdDTO : LGBaseConfigAdDTO
     {
-        internal int Orientation { get; private set; }
-
         public void SetVideoPlayOrientation(int orientation)
         {
-            Orientation = orientation;
         }
     }
 
@@ -263,7 +254,6 @@ namespace ByteDance.Union
     public interface ILGRewardAdInteractionCallback
     {
         void OnAdShow();
-        void OnAdVideoBarClick();
         void OnAdClose();
         void OnVideoComplete();
         void OnVideoError();
@@ -273,33 +263,20 @@ namespace ByteDance.Union
     public interface ILGFullScreenVideoAdInteractionCallback
     {
         void OnAdShow();
-        void OnAdVideoBarClick();
         void OnAdClose();
         void OnVideoComplete();
         void OnVideoError();
-        void OnSkippedVideo();
     }
 
     public interface ILGAppDownloadCallback
     {
-        void OnIdle();
-        void OnDownloadActive(long totalBytes, long currBytes, string fileName, string appName);
-        void OnDownloadPaused(long totalBytes, long currBytes, string fileName, string appName);
-        void OnDownloadFailed(long totalBytes, long currBytes, string fileName, string appName);
-        void OnDownloadFinished(long totalBytes, string fileName, string appName);
-        void OnInstalled(string fileName, string appName);
     }
 
     public interface ILGNativeAdInteractionCallback
     {
-        void OnAdShow();
-        void OnAdClicked();
-        void OnAdDismiss();
     }
 
     public interface ILGDislikeInteractionCallback
     {
-        void OnSelected(int index, string reason);
-        void OnCancel();
     }
 }

@@ -186,9 +186,6 @@ namespace ByteDance.Union
 
     public interface ILGLogDataChangeCallback
     {
-        void onAbConfigChanged(string jsonStr, string s);
-        void onConfigChanged(string jsonStr);
-        void OnIdChanged(string oldDid, string newDid, string oldIid, string newIid, string oldSsid, string newSsid);
         void OnIdLoaded(string did, string iid, string ssid);
     }
 }

@@ -8,22 +8,16 @@ namespace ByteDance.Union
 {
     public sealed class LightGameConfig
     {
-        LightGameConfig(string appId, string appName, string channel)
+        LightGameConfig(string appId)
         {
             AppID = appId;
-            AppName = appName;
-            Channel = channel;
         }
 
         public string AppID { get; }
-        public string AppName { get; }
-        public string Channel { get; }
 
         public sealed class Builder
         {
             string appId;
-            string appName;
-            string channel;
 
             public Builder AppID(string value)
             {
@@ -33,19 +27,17 @@ namespace ByteDance.Union
 
             public Builder AppName(string value)
             {
-                appName = value;
                 return this;
             }
 
             public Builder Channel(string value)
             {
-                channel = value;
                 return this;
             }
 
             public LightGameConfig Build()
             {
-                return new LightGameConfig(appId, appName, channel);
+                return new LightGameConfig(appId);
             }
         }
     }
@@ -273,10 +265,7 @@ namespace ByteDance.Union
             VIDEO
         }
 
-        public Type ShareType { get; private set; }
         public IReadOnlyList<string> FilePaths => filePaths;
-        public string BackClass { get; private set; }
-        public DyMicroAPPInfo MicroAppInfo { get; private set; }
 
         public static string GetBaseDir()
         {
@@ -286,7 +275,6 @@ namespace ByteDance.Union
 
         public void SetShareType(Type type)
         {
-            ShareType = type;
         }
 
         public void AddFilePath(string path)
@@ -296,52 +284,38 @@ namespace ByteDance.Union
 
         public void SetBackClass(string className)
         {
-            BackClass = className;
         }
 
         public void SetDyMicroAPPInfo(DyMicroAPPInfo info)
         {
-            MicroAppInfo = info;
         }
 
         public sealed class DyMicroAPPInfo
         {
-            public string AppTitle { get; private set; }
-            public string Description { get; private set; }
-            public string AppId { get; private set; }
-            public string AppUrl { get; private set; }
-
             public void SetAppTitle(string value)
             {
-                AppTitle = value;
             }
 
             public void SetDescription(string value)
             {
-                Description = value;
             }
 
             public void SetAppId(string value)
             {
-                AppId = value;
             }
 
             public void SetAppUrl(string value)
             {
-                AppUrl = value;
             }
         }
     }
 
     public sealed class LGAIVideoEditorShareDTO
     {
-        internal string BackClass { get; private set; }
         internal string InputVideoPath { get; private set; }
-        internal LGDouyinShareDTO.DyMicroAPPInfo MicroAppInfo { get; private set; }
 
         public void SetBackClass(string className)
         {
-            BackClass = className;
         }
 
         public void SetInputVideoPath(string path)
@@ -351,7 +325,6 @@ namespace ByteDance.Union
 
         public void SetDyMicroAPPInfo(LGDouyinShareDTO.DyMicroAPPInfo info)
         {
-            MicroAppInfo = info;
         }
     }
 
@@ -401,15 +374,12 @@ namespace ByteDance.Union
     {
         void OnSuc(LGDouYinShareResult shareResult);
         void OnFail(LGDouYinShareResult shareResult);
-        void OnSaveAlbum(List<string> filePathList);
     }
 
     public interface ILGScreenRecordCallback
     {
         void OnSuc(LGScreenRecordResult recordResult);
         void OnFail(LGScreenRecordResult recordResult);
-        void OnEditingProgress(int progress);
-        void AutoStopRecod(LGScreenRecordResult recordResult);
     }
 
     public interface ILGAIVideoEditorShareCallback
