@@ -24,6 +24,18 @@ namespace Tests
             Session = new Session(SaveDir, scene, seed, dev, Output);
         }
 
+        protected void Seed<T>(string path, T value)
+        {
+            Directory.CreateDirectory(SaveDir);
+            Application.persistentDataPath = SaveDir;
+            ES2.Save(value, path);
+        }
+
+        protected static void Near(double expected, double actual, double tolerance = 0.01)
+        {
+            Assert.InRange(actual, expected - tolerance, expected + tolerance);
+        }
+
         protected void Run(params string[] lines)
         {
             foreach (var line in lines)

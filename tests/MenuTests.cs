@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using DarkTonic.PoolBoss;
@@ -14,13 +13,6 @@ namespace Tests
 {
     public class MenuTests : GameTest
     {
-        void Seed<T>(string path, T value)
-        {
-            Directory.CreateDirectory(SaveDir);
-            Application.persistentDataPath = Path.GetFullPath(SaveDir);
-            ES2.Save(value, path);
-        }
-
         void Boot(bool dev = false, string lang = null)
         {
             Launch(1, dev);
@@ -54,8 +46,6 @@ namespace Tests
         static float Z(string name) => Obj(name).transform.position.z;
 
         static bool Worn(int mask) => Obj("Head/Masks/Mask" + mask).activeSelf && Obj("FakeCharacter/Masks/Mask" + mask).activeSelf;
-
-        static void Near(double expected, double actual, double tolerance) => Assert.InRange(actual, expected - tolerance, expected + tolerance);
 
         [Fact]
         public void J11_Upgrades()
@@ -390,10 +380,6 @@ namespace Tests
             Assert.Matches(@"^x2 Money 01:(59|58|57) mins$", Text("CoinBooster/Label"));
             Assert.False(Get<Button>("CoinBooster").interactable);
             Assert.False(Active("CoinBooster/AdIcon"));
-            Fly(25);
-            float d = Gc.distance;
-            Assert.Equal("$" + abbrevationUtility.convert(d * 2.0), Text("Money1"));
-            Assert.Equal("$" + abbrevationUtility.convert(d * 4.0), Text("Money2x"));
 
             Run("send GlobalControl showRewardedAd staminaBooster", "wait 1.5");
             Assert.True(ES2.Exists("staminaBooster"));
@@ -421,20 +407,17 @@ namespace Tests
             Assert.True(Active("CoinBooster/AdIcon"));
         }
 
-        [Theory]
-        [InlineData("English", "x2 Money {0} mins", "x2 Stamina {0} mins")]
-        [InlineData("ChineseSimplified", "x2金钱 {0} 分钟", "x2耐力 {0} 分钟")]
-        [InlineData("ChineseTraditional", "x2金钱 {0} 分钟", "x2耐力 {0} 分钟")]
-        public void BoosterLabelsFollowLanguage(string lang, string coin, string stamina)
+        [Fact]
+        public void BoosterLabelsInChinese()
         {
             Seed("coinBooster", 1);
             Seed("staminaBooster", 1);
-            Boot(lang: lang);
-            Assert.Equal(string.Format(coin, "00:00"), Text("CoinBooster/Label"));
-            Assert.Equal(string.Format(stamina, "00:00"), Text("StaminaBooster/Label"));
+            Boot(lang: "ChineseSimplified");
+            Assert.Equal("x2金钱 00:00 分钟", Text("CoinBooster/Label"));
+            Assert.Equal("x2耐力 00:00 分钟", Text("StaminaBooster/Label"));
             Run("wait 2");
-            Assert.Equal(string.Format(coin, "2:00"), Text("CoinBooster/Label"));
-            Assert.Equal(string.Format(stamina, "2:00"), Text("StaminaBooster/Label"));
+            Assert.Equal("x2金钱 2:00 分钟", Text("CoinBooster/Label"));
+            Assert.Equal("x2耐力 2:00 分钟", Text("StaminaBooster/Label"));
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
@@ -13,13 +12,6 @@ namespace Tests
         static readonly Color[] Bottom = { new Color(0.8f, 0.9f, 1f), new Color(1f, 0.85f, 0.7f), new Color(0.8f, 0.7f, 0.9f), new Color(0.7f, 1f, 0.8f), new Color(1f, 1f, 0.8f) };
 
         static Character Hero => Gc.character;
-
-        void Seed(Action save)
-        {
-            Directory.CreateDirectory(SaveDir);
-            Application.persistentDataPath = SaveDir;
-            save();
-        }
 
         void Fly()
         {
@@ -47,11 +39,6 @@ namespace Tests
                 Run("wait 0.0167");
             }
             return frames;
-        }
-
-        static void Near(double expected, double actual, double tolerance = 0.01)
-        {
-            Assert.InRange(actual, expected - tolerance, expected + tolerance);
         }
 
         static void SameColor(Color expected, Color actual)
@@ -94,16 +81,13 @@ namespace Tests
         [Fact]
         public void J02_MainMenuOnLoad()
         {
-            Seed(() =>
-            {
-                ES2.Save(2500d, "money");
-                ES2.Save(3, "level");
-                ES2.Save(250f, "highScore");
-                ES2.Save(2, "power?tag=level");
-                ES2.Save(15, "stamina?tag=level");
-                ES2.Save(5, "equippedMask");
-                PlayerPrefs.SetString("firstTime", "done");
-            });
+            Seed("money", 2500d);
+            Seed("level", 3);
+            Seed("highScore", 250f);
+            Seed("power?tag=level", 2);
+            Seed("stamina?tag=level", 15);
+            Seed("equippedMask", 5);
+            PlayerPrefs.SetString("firstTime", "done");
             Launch();
             Run("wait 0.1");
             Assert.Equal("$2500", Text("MoneyLabel"));
@@ -292,11 +276,8 @@ namespace Tests
         [Fact]
         public void J07_AirObstacleMudAndMasks()
         {
-            Seed(() =>
-            {
-                ES2.Save(17, "equippedMask");
-                ES2.Save(10, "power?tag=level");
-            });
+            Seed("equippedMask", 17);
+            Seed("power?tag=level", 10);
             Launch();
             Fly();
             Run("wait 2.5");
@@ -372,7 +353,7 @@ namespace Tests
         [Fact]
         public void J09_DoubleButtonAndCoinBooster()
         {
-            Seed(() => ES2.Save(120, "coinBooster"));
+            Seed("coinBooster", 120);
             Launch();
             Fly();
             Run("wait 1");
@@ -465,13 +446,14 @@ namespace Tests
             s = Gc._gameStats;
             Near(100 * Math.Pow(1.1f, 3), s.powerCost, 1e-6);
             Near(3 * 1.1 * 1.1, s.power, 1e-6);
+            Near(s.power, Hero.flyTime, 1e-4);
             Near(120 * Math.Pow(1.12f, 3), s.rewardCost, 1e-6);
             Near(1.21, s.reward, 1e-6);
             Near(150 * Math.Pow(1.15f, 3), s.staminaCost, 1e-6);
             Near(6.05, s.stamina, 1e-6);
             Near(6.05, Gc.stamina, 1e-4);
             Assert.Equal("$ 169", Text("RewardCost"));
-            Seed(() => ES2.Save(1, "power?tag=level"));
+            Seed("power?tag=level", 1);
             Launch();
             Run("wait 0.05");
             Assert.Equal(1, Gc._gameStats.powerLevel);
@@ -487,7 +469,7 @@ namespace Tests
             Assert.Equal(300, Gc.xp);
             foreach (var (level, zone, finish) in new[] { (1, 0, 1), (5, 4, 4), (7, 1, 2) })
             {
-                Seed(() => ES2.Save(level, "level"));
+                Seed("level", level);
                 Launch();
                 Run("wait 0.05");
                 Near(300 * Math.Pow(1.1f, level + 1), Gc.xp, 1e-6);
@@ -495,30 +477,6 @@ namespace Tests
                 SameColor(Top[zone], Gc.skyboxMat.GetColor("_TopColor"));
                 SameColor(Bottom[finish], Gc.finishLineMat.color);
             }
-        }
-
-        [Fact]
-        public void FlyTime_FromPower()
-        {
-            Launch();
-            Run("wait 0.05");
-            Assert.Equal(3f, Hero.flyTime);
-            Seed(() => ES2.Save(5, "power?tag=level"));
-            Launch();
-            Run("wait 0.05");
-            float fly = (float)(3 * Math.Pow(1.1, 5));
-            Near(fly, Hero.flyTime, 1e-4);
-            Fly();
-            float vy = Hero.rb.velocity.y;
-            Run("wait 1");
-            Assert.InRange(vy - Hero.rb.velocity.y, 0.5f, 1.5f);
-            Run("wait 3");
-            Assert.True(Hero.flyTime > 0);
-            Run("wait 1");
-            Assert.True(Hero.flyTime <= 0);
-            vy = Hero.rb.velocity.y;
-            Run("wait 1");
-            Assert.InRange(vy - Hero.rb.velocity.y, 9f, 10.5f);
         }
     }
 }

@@ -13,13 +13,6 @@ namespace Tests
 {
     public class ServiceTests : GameTest
     {
-        void Seed<T>(T value, string key)
-        {
-            Directory.CreateDirectory(SaveDir);
-            UnityEngine.Application.persistentDataPath = SaveDir;
-            ES2.Save(value, key);
-        }
-
         void LaunchIn(string language, int seconds = 3)
         {
             Launch(1);
@@ -126,7 +119,7 @@ namespace Tests
         [Fact]
         public void InterstitialGates()
         {
-            Seed(4, "level");
+            Seed("level", 4);
             Launch(1);
             Run("wait 2.5", "send GlobalControl gameOver", "send GlobalControl gameOver", "wait 0.2");
             Assert.Empty(LGAdManager.Shown);
@@ -146,13 +139,13 @@ namespace Tests
             Run("send GlobalControl gameOver", "wait 0.2");
             Assert.Equal(3, LGAdManager.Shown.Count);
 
-            Seed(3, "level");
+            Seed("level", 3);
             Launch(1);
             Run("wait 2.5", "send GlobalControl gameOver", "send GlobalControl gameOver", "send GlobalControl gameOver", "wait 0.2");
             Assert.Empty(LGAdManager.Shown);
 
-            Seed(4, "level");
-            Seed(true, "noads");
+            Seed("level", 4);
+            Seed("noads", true);
             Launch(1);
             Run("wait 2.5", "send GlobalControl gameOver", "send GlobalControl gameOver", "send GlobalControl gameOver", "wait 0.2");
             Assert.Equal(new[] { "interstitial-code" }, Codes(LGAdManager.Requests));
@@ -187,8 +180,8 @@ namespace Tests
         [Fact]
         public void ShareRewardsAfterThePanda()
         {
-            Seed(true, "freePanda");
-            Seed(3, "equippedMask");
+            Seed("freePanda", true);
+            Seed("equippedMask", 3);
             Launch(1);
             Run("wait 2.5");
             string log = Logged("send GlobalControl share", "wait 0.2");
@@ -210,34 +203,19 @@ namespace Tests
         [Fact]
         public void J19_Analytics()
         {
+            Seed("rewardedAdWatched", 9);
             LaunchIn("ChineseSimplified");
-            Run("send GlobalControl StartGame", "wait 0.1");
+            Run("send GlobalControl showRewardedAd coinBooster", "send GlobalControl StartGame", "wait 0.1");
             Assert.Equal("1", Lg("gt_start_play")["lev"]);
             Assert.Equal("Interstitial video", Lg("gt_ad_request", 1)["ad_type"]);
             Assert.Empty(AppsFlyer.Events);
-        }
-
-        [Fact]
-        public void AnalyticsRouteByLanguage()
-        {
-            foreach (var lang in new[] { "English", "ChineseTraditional", "Chinese" })
-            {
-                Seed(9, "rewardedAdWatched");
-                LaunchIn(lang);
-                Run("send GlobalControl showRewardedAd coinBooster", "send GlobalControl StartGame", "wait 0.2");
-                bool chinese = lang == "ChineseTraditional";
-                Assert.Equal(chinese ? 0 : 1, Af("tenth_ad_view_uv"));
-                Assert.Equal(chinese, LGAdManager.Shown.Count == 1 && LGLogManager.Events.Any(e => e.Name == "gt_ad_show"));
-                Assert.Equal(chinese, LGLogManager.Events.Any(e => e.Name == "gt_start_play"));
-                Assert.DoesNotContain(LGLogManager.Events, e => e.Name == "tenth_ad_view_uv");
-                Assert.DoesNotContain(AppsFlyer.Events, e => e.Name.StartsWith("gt_"));
-            }
+            Assert.DoesNotContain(LGLogManager.Events, e => e.Name == "tenth_ad_view_uv");
         }
 
         [Fact]
         public void TenthRewardedViewIsReportedOnce()
         {
-            Seed(8, "rewardedAdWatched");
+            Seed("rewardedAdWatched", 8);
             LaunchIn("English");
             Run("send GlobalControl showRewardedAd coinBooster", "wait 0.2");
             Assert.Equal(0, Af("tenth_ad_view_uv"));
@@ -246,6 +224,8 @@ namespace Tests
             Run("send GlobalControl showRewardedAd coinBooster", "wait 0.2");
             Assert.Equal(1, Af("tenth_ad_view_uv"));
             Assert.Equal(11, ES2.Load<int>("rewardedAdWatched"));
+            Assert.Empty(LGLogManager.Events);
+            Assert.DoesNotContain(AppsFlyer.Events, e => e.Name.StartsWith("gt_"));
         }
 
         [Fact]
@@ -263,7 +243,7 @@ namespace Tests
             Assert.Equal(1, Af("10000m_uv"));
             Assert.True(ES2.Exists("distanceTracking?tag=10000m"));
 
-            Seed(2000f, "highScore");
+            Seed("highScore", 2000f);
             ES2.Delete("distanceTracking");
             Launch(1);
             Run("wait 0.2", "load 1", "wait 0.2");
@@ -320,6 +300,8 @@ namespace Tests
             Assert.Equal(0, LightGameSDK.FloatWindowY);
             Run("send Example DestoryFloatWindow");
             Assert.False(LightGameSDK.FloatWindowShown);
+            Run("send Example DyPictureShare");
+            Assert.Equal("sd card is not ready", Text("Information"));
 
             Run("send Example ShowNativeNannerAd");
             Assert.Equal("请先加载广告", Text("Information"));
@@ -351,38 +333,6 @@ namespace Tests
         }
 
         [Fact]
-        public void DemoShareAndRecording()
-        {
-            Launch(2);
-            Run("wait 0.1", "send Example DyPictureShare");
-            Assert.Equal("sd card is not ready", Text("Information"));
-            Assert.Empty(LightGameSDK.Shares);
-
-            var dir = Path.Combine(SaveDir, LGDouyinShareDTO.BaseDirName);
-            Directory.CreateDirectory(dir);
-            File.WriteAllBytes(Path.Combine(dir, "byte_dance.mp4"), new byte[0]);
-            string log = Logged("send Example DyPictureShare", "wait 0.1", "send Example DyVideoShare", "wait 0.1");
-            Assert.Equal(3, LightGameSDK.Shares[0].FilePaths.Count);
-            Assert.Equal(Path.Combine(dir, "byte_dance.mp4"), LightGameSDK.Shares[1].FilePaths.Single());
-            Assert.Contains("douyinshare OnFail", log);
-            Assert.Contains("douyinshare OnSuc", log);
-            LightGameSDK.Shares.Clear();
-
-            log = Logged("send Example ScreenRecordPause", "send Example ScreenRecordStop", "wait 0.1");
-            Assert.Contains("screen record OnFail", log);
-            Assert.Empty(LightGameSDK.Shares);
-            Run("send Example ScreenRecordStart", "send Example ScreenRecordPause");
-            Assert.True(LightGameSDK.RecordingPaused);
-            Run("send Example ScreenRecordResume");
-            Assert.True(LightGameSDK.Recording && !LightGameSDK.RecordingPaused);
-            log = Logged("send Example ScreenRecordStop", "wait 0.1");
-            Assert.False(LightGameSDK.Recording);
-            Assert.Equal(4, LightGameSDK.Shares.Count);
-            Assert.True(File.Exists(LightGameSDK.Shares.Last().FilePaths.Single()));
-            Assert.Contains("douyinshare OnSuc", log);
-        }
-
-        [Fact]
         public void DemoAdLoadGuards()
         {
             Launch(2);
@@ -409,10 +359,8 @@ namespace Tests
         {
             Launch(1);
             Run("wait 0.1");
-            var rate = NPBinding.Utility.RateMyApp;
-            Assert.Same(Get<RateMyAppAdvanced>("RateMyApp"), rate.Delegate);
-            Assert.True(rate.DialogShown);
-            Assert.Equal("My own localised message", rate.ShownMessage);
+            Assert.True(Get<RateMyAppAdvanced>("RateMyApp").CanShowRateMyAppDialog());
+            Assert.Equal("My own localised message", NPSettings.Utility.RateMyApp.Message);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stands in for Easy Save 2's ES2Types: the value types a save file can hold and how each is written.
+// Stands in for Easy Save 2's ES2Types: how a value is written to and read from a save file.
 using System.Text.Json;
 
 namespace ES2Types

@@ -57,7 +57,6 @@ namespace ByteDance.Union
         public static LightGameConfig Config { get; private set; }
         public static bool PermissionRequested { get; private set; }
         public static bool Recording => recordState != RecordState.Idle;
-        public static bool RecordingPaused => recordState == RecordState.Paused;
         public static bool FloatWindowShown { get; private set; }
         public static int FloatWindowX { get; private set; }
         public static int FloatWindowY { get; private set; }
