@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public enum SystemLanguage
     {
-        Chinese = 6,
         English = 10,
         ChineseSimplified = 40,
         ChineseTraditional = 41
@@ -120,8 +119,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => Current.ints.TryGetValue(key, out int v) ? v : defaultValue;
 
         public static float GetFloat(string key, float defaultValue = 0f) => Current.floats.TryGetValue(key, out float v) ? v : defaultValue;
-
-        public static string GetString(string key, string defaultValue = "") => Current.strings.TryGetValue(key, out string v) ? v : defaultValue;
 
         public static void SetInt(string key, int value)
         {

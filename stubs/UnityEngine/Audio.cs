@@ -1,7 +1,4 @@
 // Stand-in for Unity's audio components: AudioSource, AudioClip and AudioListener.
-using System.Collections.Generic;
-using System.Collections.Immutable;
-
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -10,13 +7,10 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        ImmutableList<AudioClip> oneShots = ImmutableList<AudioClip>.Empty;
         float volumeLevel = 1f;
-        float pitchLevel = 1f;
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public IReadOnlyList<AudioClip> OneShots => oneShots;
         public bool isPlaying { get; private set; }
 
         public float volume
@@ -25,11 +19,7 @@ namespace UnityEngine
             set => volumeLevel = Mathf.Clamp01(value);
         }
 
-        public float pitch
-        {
-            get => pitchLevel;
-            set => pitchLevel = Mathf.Clamp(value, -3f, 3f);
-        }
+        public float pitch { get; set; } = 1f;
 
         public void Play()
         {
@@ -46,10 +36,6 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
         {
-            if (isActiveAndEnabled)
-            {
-                oneShots = oneShots.Add(clip);
-            }
         }
     }
 

@@ -66,8 +66,6 @@ namespace UnityEngine
             scenes.Add(builder);
         }
 
-        public static int SceneCount => scenes.Count;
-
         public static GameObject CreatePrefab(string name)
         {
             var go = new GameObject(name);
@@ -480,7 +478,7 @@ namespace UnityEngine
             c.destroyed = true;
         }
 
-        internal static Object Clone(Object original, Vector3? position, Quaternion? rotation, Transform parent)
+        internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
             if (original is GameObject || original is Component)
             {
@@ -504,10 +502,6 @@ namespace UnityEngine
                     var t = copy.transform;
                     t.localPosition = position ?? srcRoot.transform.position;
                     t.localRotation = rotation ?? srcRoot.transform.rotation;
-                    if (parent != null)
-                    {
-                        t.SetParent(parent, position.HasValue);
-                    }
                 }
                 finally
                 {
