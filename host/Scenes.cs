@@ -136,15 +136,25 @@ namespace Host
             cloudsPrefab = Pooled("clouds02", 3);
             cloudsPrefab.gameObject.AddComponent<ParticleSystem>();
 
-            chunkPrefabs = new[] { Chunk("ChunkEasy", 0, 100f, false), Chunk("ChunkMedium", 1, 120f, false), Chunk("ChunkMud", 2, 100f, true) };
+            chunkPrefabs = new[] { Chunk("ChunkEasy", 0, 100f, false), Chunk("ChunkMedium", 1, 120f, false, 16f), Chunk("ChunkMud", 2, 100f, true) };
         }
 
-        static GameObject Chunk(string name, int difficulty, float length, bool mud)
+        static GameObject Chunk(string name, int difficulty, float length, bool mud, float hole = 0f)
         {
             var go = Engine.CreatePrefab(name);
             Mesh(go);
             go.layer = GroundLayer;
-            Box(go, new Vector3(0, length / 2, -0.5f), new Vector3(40, length, 1));
+            if (hole > 0)
+            {
+                float holeStart = length * 7 / 12 - hole / 2;
+                float holeEnd = holeStart + hole;
+                Box(go, new Vector3(0, holeStart / 2, -0.5f), new Vector3(40, holeStart, 1));
+                Box(go, new Vector3(0, (holeEnd + length) / 2, -0.5f), new Vector3(40, length - holeEnd, 1));
+            }
+            else
+            {
+                Box(go, new Vector3(0, length / 2, -0.5f), new Vector3(40, length, 1));
+            }
             var chunk = go.AddComponent<LevelChunk>();
             chunk.length = length;
             chunk.difficulty = difficulty;

@@ -597,7 +597,6 @@ namespace Tests
             var beam = Obj("TitleLightBeam").transform;
             float Yaw() => Mathf.Atan2((beam.rotation * Vector3.forward).x, (beam.rotation * Vector3.forward).z) * Mathf.Rad2Deg;
             Near(90 * (1 - Math.Cos(1)), Yaw(), 1.5);
-            Assert.Contains((Gc.catapult.GetComponent<Collider>(), Obj("Character").GetComponent<Collider>()), Physics.IgnoredPairs);
 
             var glow = Obj("GlowChild").transform;
             int slides = 0;
@@ -631,6 +630,9 @@ namespace Tests
             Launch();
             Run("lang ChineseTraditional", "wait 0.1");
             Assert.Equal("点击开始", Text("PlayText"));
+            Fly(0);
+            Run("collide Character Catapult 0 0 -200 0 0 -1");
+            Assert.False(Gc.character.splatted);
         }
     }
 }

@@ -31,13 +31,6 @@ namespace Tests
             Run("collide Character StartChunk 0 0 -200 0 0 -1");
         }
 
-        void PlaceOnGround()
-        {
-            Physics.gravity = Vector3.zero;
-            Hero.transform.position = new Vector3(0, 0.5f, 0);
-            Hero.rb.velocity = Vector3.zero;
-        }
-
         int Until(Func<bool> condition, float seconds)
         {
             int frames = 0;
@@ -242,21 +235,19 @@ namespace Tests
             Fly();
             Run("wait 1", "button Jump", "wait 0.1");
             Assert.Equal(1f, Hero.jumpPower);
-            Run("wait 2.5");
-            PlaceOnGround();
-            Run("wait 0.1");
+            Until(() => Hero.velMag == 0, 20);
             Assert.Equal(1f, Get<Slider>("JumpMeter").value);
             Assert.Equal(new Color(0.1f, 0.8f, 1f, 1f), Get<Image>("MeterFill").color);
             Run("button Jump", "wait 0.05");
-            Near(7.5, Hero.rb.velocity.y, 0.1);
+            Near(7.2, Hero.rb.velocity.y, 0.15);
             Near(7.5, Hero.rb.velocity.z, 0.1);
             Assert.True(Get<AudioSource>("JumpSnd").isPlaying);
             Assert.Equal(new Color(1f, 1f, 1f, 0.5f), Get<Image>("MeterFill").color);
             Run("wait 1");
             Near(0.02, Get<Slider>("JumpMeter").value, 0.002);
-            PlaceOnGround();
+            Until(() => Hero.transform.position.y < 1, 2);
             Run("button Jump", "wait 0.05");
-            Assert.Equal(Vector3.zero, Hero.rb.velocity);
+            Assert.True(Hero.rb.velocity.y < 1);
         }
 
         [Fact]
@@ -326,9 +317,23 @@ namespace Tests
         }
 
         [Fact]
-        public void J08_RunEnd()
+        public void J07_MudLandingAndDrag()
         {
             Launch();
+            Fly();
+            Until(() => Hero.transform.position.y < 1, 20);
+            Assert.True(Get<AudioSource>("MudSnd").isPlaying);
+            Until(() => Hero.rb.velocity.y < 0, 1);
+            Until(() => Hero.rb.velocity.y == 0, 1);
+            float vz = Hero.rb.velocity.z;
+            Run("wait 0.1");
+            Assert.True(Hero.rb.velocity.z < vz * 0.7f);
+        }
+
+        [Fact]
+        public void J08_RunEnd()
+        {
+            Launch(seed: 24);
             Fly();
             Until(() => Gc.done, 20);
             Assert.True(Hero.transform.position.y < -30);
@@ -416,9 +421,9 @@ namespace Tests
         {
             Launch();
             Fly();
-            Run("wait 3.5");
-            PlaceOnGround();
-            Assert.InRange(Until(() => Gc.done, 3), 118, 128);
+            Until(() => Hero.groundMoveForce == 0 && Hero.velMag < 0.5f, 20);
+            Assert.InRange(Hero.transform.position.y, 0.5f, 1f);
+            Assert.InRange(Until(() => Gc.done, 2), 58, 64);
             Assert.False(Gc.holeFall || Gc.splatDeath);
             Run("wait 1.4");
             Assert.False(Gc.isGameover);

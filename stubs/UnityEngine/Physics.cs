@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics: rigid bodies moved by gravity and forces each fixed step, box colliders for ray and sphere queries, and the collision data the host delivers.
+// Stand-in for Unity's physics: rigid bodies moved by gravity and forces each fixed step that come to rest on the top of a solid collider below them (OnCollisionEnter, then OnCollisionStay, friction 0.6), box colliders for ray and sphere queries, ignored collider pairs, and the collision data the host delivers.
 using System;
 using System.Collections.Generic;
 
@@ -39,6 +39,7 @@ namespace UnityEngine
     {
         Vector3 pendingVelocity;
         Vector3 pendingAngular;
+        internal Collider resting;
 
         public Vector3 velocity;
         public Vector3 angularVelocity;
@@ -188,10 +189,12 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
+        const float StepUp = 0.5f;
+        const float Friction = 0.6f;
 
         internal static readonly List<Rigidbody> bodies = new List<Rigidbody>();
         internal static readonly List<Collider> colliders = new List<Collider>();
-        public static readonly List<(Collider, Collider)> IgnoredPairs = new List<(Collider, Collider)>();
+        static readonly List<(Collider, Collider)> IgnoredPairs = new List<(Collider, Collider)>();
 
         public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
 
@@ -211,8 +214,77 @@ namespace UnityEngine
                 if (b.Simulated)
                 {
                     b.Step(dt);
+                    Contact(b, dt);
+                }
+                else
+                {
+                    b.resting = null;
                 }
             }
+        }
+
+        static void Contact(Rigidbody body, float dt)
+        {
+            var self = body.GetComponent<Collider>();
+            if (self == null || self.isTrigger || !self.enabled)
+            {
+                body.resting = null;
+                return;
+            }
+            var b = self.bounds;
+            float reach = Math.Max(StepUp, -body.velocity.y * dt);
+            Collider ground = null;
+            float top = 0f;
+            foreach (var (c, o) in Active(~0))
+            {
+                if (c.isTrigger || Within(c.transform, body.transform) || GetIgnoreCollision(self, c))
+                {
+                    continue;
+                }
+                float depth = o.max.y - b.min.y;
+                bool under = b.min.x < o.max.x && b.max.x > o.min.x && b.min.z < o.max.z && b.max.z > o.min.z;
+                if (under && depth >= 0 && depth <= reach && (ground == null || o.max.y > top))
+                {
+                    ground = c;
+                    top = o.max.y;
+                }
+            }
+            if (ground == null)
+            {
+                body.resting = null;
+                return;
+            }
+            var before = body.velocity;
+            body.transform.position += Vector3.up * (top - b.min.y);
+            var flat = new Vector3(before.x, 0, before.z);
+            float speed = flat.magnitude;
+            if (speed > 0)
+            {
+                flat *= Math.Max(0f, speed - Friction * gravity.magnitude * dt) / speed;
+            }
+            body.velocity = new Vector3(flat.x, Math.Max(0f, before.y), flat.z);
+            var p = body.transform.position;
+            var collision = new Collision(self, ground, -before, new Vector3(p.x, top, p.z), Vector3.up);
+            string message = ground == body.resting ? "OnCollisionStay" : "OnCollisionEnter";
+            body.resting = ground;
+            body.gameObject.SendMessage(message, collision);
+        }
+
+        static bool Within(Transform t, Transform root)
+        {
+            for (; t != null; t = t.parent)
+            {
+                if (t == root)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public static bool GetIgnoreCollision(Collider collider1, Collider collider2)
+        {
+            return IgnoredPairs.Contains((collider1, collider2)) || IgnoredPairs.Contains((collider2, collider1));
         }
 
         public static void IgnoreCollision(Collider collider1, Collider collider2)
