@@ -76,20 +76,22 @@ namespace Host
                     Input.SetMouse(args[1] == "down", args.Length > 3 ? new Vector3(Number(args[2]), Number(args[3]), 0) : (Vector3?)null);
                     break;
                 case "trigger":
+                    var target = Object(args[1]);
                     var trigger = Object(args[2]).GetComponent<Collider>();
-                    if (!Physics.GetIgnoreCollision(Object(args[1]).GetComponent<Collider>(), trigger))
+                    if (!Physics.GetIgnoreCollision(target.GetComponent<Collider>(), trigger))
                     {
-                        Object(args[1]).SendMessage("OnTriggerEnter", trigger);
+                        target.SendMessage("OnTriggerEnter", trigger);
                     }
                     break;
                 case "collide":
                     var self = Object(args[1]);
+                    var mine = self.GetComponent<Collider>();
                     var other = Object(args[2]).GetComponent<Collider>();
                     var normal = args.Length > 8 ? new Vector3(Number(args[6]), Number(args[7]), Number(args[8])) : Vector3.up;
                     var velocity = new Vector3(Number(args[3]), Number(args[4]), Number(args[5]));
-                    if (!Physics.GetIgnoreCollision(self.GetComponent<Collider>(), other))
+                    if (!Physics.GetIgnoreCollision(mine, other))
                     {
-                        self.SendMessage("OnCollisionEnter", new Collision(self.GetComponent<Collider>(), other, velocity, self.transform.position, normal));
+                        self.SendMessage("OnCollisionEnter", new Collision(mine, other, velocity, self.transform.position, normal));
                     }
                     break;
                 case "lang":

@@ -144,14 +144,12 @@ namespace ByteDance.Union
 
         public static void OnInternalEventV3(string eventName, string json, string appId, string appName, string productType)
         {
-            Events.Add(new LGLogEvent(eventName, json));
-            Debug.Log("Light Game log: " + eventName + " " + json);
+            OnEventV3(eventName, json);
         }
 
         public static void OnMiscEvent(string logType, string json)
         {
-            Events.Add(new LGLogEvent(logType, json));
-            Debug.Log("Light Game log: " + logType + " " + json);
+            OnEventV3(logType, json);
         }
 
         public static string AppendNetParams(string url, bool isApi, ILGAppParam appParam)
