@@ -76,12 +76,12 @@ public class Catapult : MonoBehaviour {
 					s.Append(h.DOLocalMoveX(300,1.0f).SetEase(Ease.Linear));
 					s.Append(h.DOLocalMoveX(-271,1.0f).SetEase(Ease.Linear));
 					// The hand hint moves back and forth without end until the tutorial object is
-					// disabled after five seconds.
+					// disabled after five seconds, when the loop is killed.
 					s.SetLoops(-1,LoopType.Yoyo);
 					tut.transform.GetChild(1).GetComponent<Image>().DOFade(1,.1f);
 					tut.transform.GetChild(2).GetComponent<Image>().DOFade(1,.1f);
 					tut.transform.GetChild(1).GetComponent<Image>().DOFade(0,.5f).SetDelay(5);
-					tut.transform.GetChild(2).GetComponent<Image>().DOFade(0,.5f).SetDelay(5).OnComplete(()=>{tut.SetActive(false);});
+					tut.transform.GetChild(2).GetComponent<Image>().DOFade(0,.5f).SetDelay(5).OnComplete(()=>{tut.SetActive(false);s.Kill();});
 				}
 			}else{
 				// Swing speed ramps by 5000 per second up to 700, reaching the cap in about 0.14

@@ -267,7 +267,8 @@ public class Character : MonoBehaviour {
 		if (rb.velocity.magnitude > 1) {
 			// Sideways speed is zeroed so x is only changed by the swipe below.
 			rb.velocity = new Vector3(0, rb.velocity.y, rb.velocity.z);
-			if (Input.GetMouseButtonDown(0)) {
+			// FixedUpdate can miss the frame of a press or release, so the held state decides.
+			if (Input.GetMouseButton(0) && !touching) {
 				touching = true;
 				startPos = Input.mousePosition;
 			} else if (Input.GetMouseButton(0) && touching) {
@@ -283,7 +284,7 @@ public class Character : MonoBehaviour {
 				// Resetting the start each frame makes motion follow the per-frame delta rather
 				// than the total drag.
 				startPos = curPos;
-			} else if (Input.GetMouseButtonUp(0))
+			} else if (!Input.GetMouseButton(0))
 				touching = false;
 		}
 

@@ -547,16 +547,6 @@ public class GlobalControl : MonoBehaviour {
             originalStamina = stamina;
         }
 
-        // In continuous mode the level target is reloaded and the finish-line flag cleared right
-        // after a level-up, so the next target applies within the same run.
-        if (makeLevelsContinous)
-        {
-            levelCompleted = false;
-            levelManager.placedFinishLine = false;
-            xp = _gameStats.xp;
-            xpLabel.text = xp.ToString("F0") + " m";
-        }
-
         updateUpgradeBtns();
 
         hasTikTok = true;
@@ -590,6 +580,17 @@ public class GlobalControl : MonoBehaviour {
                     shareForCharacterPanel.SetActive(true);
                 }
             }
+        }
+
+        // In continuous mode the level target is reloaded and the finish-line flag cleared after
+        // the guarded blocks above, so the next target applies within the same run and the run
+        // itself is not reset.
+        if (makeLevelsContinous)
+        {
+            levelCompleted = false;
+            levelManager.placedFinishLine = false;
+            xp = _gameStats.xp;
+            xpLabel.text = xp.ToString("F0") + " m";
         }
     }
 
@@ -859,11 +860,11 @@ public class GlobalControl : MonoBehaviour {
             double amount = _gameStats.powerCost;
             moneyCheck -= amount;
             // The badge counts how many consecutive upgrades current money could buy. Each further
-            // cost is base times multiplier to the power of (level + i + 1).
+            // cost is base times multiplier to the power of (level + i - 1).
             while (moneyCheck >= 0)
             {
                 notificationBadges[1].transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = i + "";
-                amount = _gameStats.basePowerCost * System.Math.Pow(_gameStats.powerCostMultiplier, _gameStats.powerLevel + i + 1);
+                amount = _gameStats.basePowerCost * System.Math.Pow(_gameStats.powerCostMultiplier, _gameStats.powerLevel + i - 1);
                 moneyCheck -= amount;
                 i++;
             }
@@ -886,7 +887,7 @@ public class GlobalControl : MonoBehaviour {
             while (moneyCheck >= 0)
             {
                 notificationBadges[2].transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = i + "";
-                amount = _gameStats.baseRewardCost * System.Math.Pow(_gameStats.rewardCostMultiplier, _gameStats.rewardLevel + i + 1);
+                amount = _gameStats.baseRewardCost * System.Math.Pow(_gameStats.rewardCostMultiplier, _gameStats.rewardLevel + i - 1);
                 moneyCheck -= amount;
                 i++;
             }
@@ -909,7 +910,7 @@ public class GlobalControl : MonoBehaviour {
             while (moneyCheck >= 0)
             {
                 notificationBadges[0].transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = i + "";
-                amount = _gameStats.baseStaminaCost * System.Math.Pow(_gameStats.staminaCostMultiplier, _gameStats.staminaLevel + i + 1);
+                amount = _gameStats.baseStaminaCost * System.Math.Pow(_gameStats.staminaCostMultiplier, _gameStats.staminaLevel + i - 1);
                 moneyCheck -= amount;
                 i++;
             }

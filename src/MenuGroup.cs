@@ -26,10 +26,12 @@ public class MenuGroup : MonoBehaviour {
 
 	// Functions to call other functions
 	public virtual void FadeIn () {
+		StopAllCoroutines();
 		StartCoroutine( Fade(true) );
 	}
 
 	public virtual void FadeOut () {
+		StopAllCoroutines();
 		StartCoroutine( Fade(false) );
 	}
 

@@ -16,7 +16,7 @@ public static class abbrevationUtility
         { 1000000000000000, "AA" },
         { 100000000000000000, "BB" }
     };
-    static char[] c = new[] { 'K', 'M', 'B', 'T', 'Q', 'Q', 'S', 'S' };
+    static char[] c = new[] { 'K', 'M', 'B', 'T', 'q', 'Q', 's', 'S' };
     /// <summary>
     /// Values up to and including 1000 print as whole numbers, so 1000 gives "1000" and 999.6 gives
     /// "1000".

@@ -459,6 +459,7 @@ class ScreenRecordCallback : ILGScreenRecordCallback
         public void OnError(int code, string message)
         {
             Debug.LogError("OnRewardError: " + message);
+            example.Invoke("LoadRewardAdV", 2f);
         }
 
         /// <summary>
@@ -505,6 +506,9 @@ class ScreenRecordCallback : ILGScreenRecordCallback
         {
             Debug.Log("rewardVideoAd close");
             advertNew.instance.gameState("hide");
+            // The next rewarded ad is requested on every close, also after a skip or a video
+            // error. ShowRewardAd has already cleared the field, so the load guard lets it through.
+            advertNew.instance.LoadRewardAdV();
 			
             // The flag is cleared before the reward is granted, so a repeated close cannot pay out
             // twice.
@@ -565,10 +569,7 @@ class ScreenRecordCallback : ILGScreenRecordCallback
         public void OnVideoComplete()
         {
             Debug.Log("rewardVideoAd complete");
-            // Starts loading the next rewarded ad. This works because ShowRewardAd has already
-            // cleared the field.
             advertNew.instance.giveReward = true;
-            advertNew.instance.LoadRewardAdV();
         }
 
         public void OnVideoError()
@@ -646,6 +647,7 @@ class ScreenRecordCallback : ILGScreenRecordCallback
         public void OnError(int code, string message)
         {
             Debug.LogError("OnFullScreenError: " + message);
+            example.Invoke("LoadFullScreenVideoAdV", 2f);
         }
 
         public void OnFullScreenVideoAdLoad(LGFullScreenVideoAd ad)

@@ -79,22 +79,20 @@ public class gameStats : ScriptableObject
         // base name.
         if (ES2.Exists("power"))
         {
-            // A saved level of 0 or less skips the loop and leaves power at basePower.
+            // A saved level of 1 or less skips the loop and leaves power at basePower.
             powerLevel = ES2.Load<int>("power?tag=level");
-            powerCost = basePowerCost * (System.Math.Pow(powerCostMultiplier, powerLevel + 1));
+            powerCost = basePowerCost * (System.Math.Pow(powerCostMultiplier, powerLevel - 1));
             power = basePower;
-            for (int i = 0; i < powerLevel; i++)
+            for (int i = 1; i < powerLevel; i++)
             {
-                // Each level compounds a percentage gain, e.g. basePower 10, increasePowerBy 5,
-                // two levels give 10 * 1.05 * 1.05 = 11.025.
+                // Each level above 1 compounds a percentage gain, e.g. basePower 10,
+                // increasePowerBy 5, level 3 gives 10 * 1.05 * 1.05 = 11.025.
                 power += (power / 100 * increasePowerBy);
             }
         }
         else
         {
-            // A fresh start uses level 1 with the base values, while a loaded level 1 gets one
-            // compounding step and a cost of base times multiplier squared, so the two paths
-            // disagree.
+            // A fresh start uses level 1 with the base values, as a loaded level 1 does.
             powerLevel = 1;
             powerCost = basePowerCost;
             power = basePower;
@@ -103,9 +101,9 @@ public class gameStats : ScriptableObject
         if (ES2.Exists("reward"))
         {
             rewardLevel = ES2.Load<int>("reward?tag=level");
-            rewardCost = baseRewardCost * (System.Math.Pow(rewardCostMultiplier, rewardLevel + 1));
+            rewardCost = baseRewardCost * (System.Math.Pow(rewardCostMultiplier, rewardLevel - 1));
             reward = baseReward;
-            for (int i = 0; i < rewardLevel; i++)
+            for (int i = 1; i < rewardLevel; i++)
             {
                 reward += (reward / 100 * increaseRewardBy);
             }
@@ -120,9 +118,9 @@ public class gameStats : ScriptableObject
         if (ES2.Exists("stamina"))
         {
             staminaLevel = ES2.Load<int>("stamina?tag=level");
-            staminaCost = baseStaminaCost * (System.Math.Pow(staminaCostMultiplier, staminaLevel + 1));
+            staminaCost = baseStaminaCost * (System.Math.Pow(staminaCostMultiplier, staminaLevel - 1));
             stamina = baseStamina;
-            for (int i = 0; i < staminaLevel; i++)
+            for (int i = 1; i < staminaLevel; i++)
             {
                 stamina += (stamina / 100 * increaseStaminaBy);
             }

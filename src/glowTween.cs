@@ -18,6 +18,7 @@ public class glowTween : MonoBehaviour {
 
 	// Use this for initialization
 	void OnEnable () {
+		DOTween.Kill(childGlow);
 		StartCoroutine(animate());
 		canAnimate = true;
 	}

@@ -20,9 +20,10 @@ public class particleMover : MonoBehaviour {
 
 		foreach(Transform coin in coins)
         {
+			// Coins left under coinParent by an earlier activation come back, at full size.
+			coin.SetParent(transform);
+			coin.localScale = Vector3.one;
 			coin.localPosition = new Vector3(Random.Range(minX, maxX), Random.Range(minY, maxY), 0);
-			// After reparenting, the coins are no longer children, so the next OnEnable finds
-			// fewer of them.
 			coin.SetParent(coinParent);
 			// Coins fly to the parent's origin over 0.8 s, then shrink away over 0.2 s.
 			coin.DOLocalMove(Vector3.zero, 0.8f).SetDelay(Random.Range(0, 0.25f));

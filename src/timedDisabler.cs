@@ -7,6 +7,7 @@ public class timedDisabler : MonoBehaviour
     private void OnEnable()
     {
         // The delay counts from each activation, in scaled seconds.
+        CancelInvoke("disable");
         Invoke("disable", delay);
     }
 

@@ -57,8 +57,8 @@ namespace Tests
             Assert.Equal(900, ES2.Load<double>("money"));
             Assert.Equal("$900", Text("MoneyLabel"));
             Assert.Equal("2", Text("PowerLevel"));
-            Assert.Equal("$ 133", Text("PowerCost"));
-            Assert.Equal("5", Text("PowerBadge/Count"));
+            Assert.Equal("$ 110", Text("PowerCost"));
+            Assert.Equal("6", Text("PowerBadge/Count"));
             Assert.True(Get<Button>("PowerButton").interactable);
             Assert.Contains("ImpactMedium", iOSHapticController.instance.Felt);
             Assert.True(Active("StaminaPanel"));
@@ -70,9 +70,9 @@ namespace Tests
         public void UpgradeCostsChargeAndBadgesCountPerStat()
         {
             Seed("money", 700.0);
-            Seed("power?tag=level", 3);
-            Seed("reward?tag=level", 5);
-            Seed("stamina?tag=level", 1);
+            Seed("power?tag=level", 5);
+            Seed("reward?tag=level", 7);
+            Seed("stamina?tag=level", 3);
             Boot();
             Assert.Equal(new[] { "$ 146", "$ 237", "$ 198" }, new[] { Text("PowerCost"), Text("RewardCost"), Text("StaminaCost") });
             Assert.Equal(new[] { "4", "2", "3" }, new[] { Text("PowerBadge/Count"), Text("RewardBadge/Count"), Text("StaminaBadge/Count") });
@@ -88,7 +88,7 @@ namespace Tests
             Assert.True(Get<Button>("StaminaButton").interactable);
 
             Run("send GlobalControl upgradeStat 2");
-            Assert.Equal(6, ES2.Load<int>("reward?tag=level"));
+            Assert.Equal(8, ES2.Load<int>("reward?tag=level"));
             Assert.Equal("$265", Text("MoneyLabel"));
         }
 
@@ -103,7 +103,7 @@ namespace Tests
         public void J12_CourseStreaming()
         {
             Seed("level", 6);
-            Seed("power?tag=level", 10);
+            Seed("power?tag=level", 11);
             Boot();
             var chunks = Chunks();
             Near(20, chunks[0].transform.position.z, 0.01);
@@ -152,8 +152,8 @@ namespace Tests
         [Fact]
         public void ChunksFollowDifficultyAndWorldShiftsBack()
         {
-            Seed("power?tag=level", 20);
-            Seed("stamina?tag=level", 20);
+            Seed("power?tag=level", 21);
+            Seed("stamina?tag=level", 21);
             Boot();
             var manager = Get<LevelChunkManager>("LevelChunkManager");
             var target = typeof(LevelChunkManager).GetField("targetDifficulty", BindingFlags.NonPublic | BindingFlags.Instance);

@@ -88,11 +88,11 @@ namespace Tests
             Assert.Equal("439 m", Text("XpLabel"));
             Assert.Equal("250 m", Text("HighScoreLabel"));
             Near(250 / (300 * Math.Pow(1.1f, 4)), Get<Slider>("HighScoreBar").value);
-            Assert.Equal("$ 133", Text("PowerCost"));
+            Assert.Equal("$ 110", Text("PowerCost"));
             Assert.Equal("2", Text("PowerLevel"));
             Assert.Equal("$ 120", Text("RewardCost"));
             Assert.Equal("1", Text("RewardLevel"));
-            Assert.Equal("$ 1.4K", Text("StaminaCost"));
+            Assert.Equal("$ 1K", Text("StaminaCost"));
             Assert.Equal("15", Text("StaminaLevel"));
             SameColor(Top[2], Gc.skyboxMat.GetColor("_TopColor"));
             SameColor(Bottom[2], Gc.skyboxMat.GetColor("_BottomColor"));
@@ -268,7 +268,7 @@ namespace Tests
         public void J07_AirObstacleMudAndMasks()
         {
             Seed("equippedMask", 17);
-            Seed("power?tag=level", 10);
+            Seed("power?tag=level", 11);
             Launch();
             Fly();
             Run("wait 2.5");
@@ -449,21 +449,21 @@ namespace Tests
             Launch();
             Run("wait 0.05");
             s = Gc._gameStats;
-            Near(100 * Math.Pow(1.1f, 3), s.powerCost, 1e-6);
-            Near(3 * 1.1 * 1.1, s.power, 1e-6);
+            Near(100 * (double)1.1f, s.powerCost, 1e-6);
+            Near(3.3, s.power, 1e-6);
             Near(s.power, Hero.flyTime, 1e-4);
-            Near(120 * Math.Pow(1.12f, 3), s.rewardCost, 1e-6);
-            Near(1.21, s.reward, 1e-6);
-            Near(150 * Math.Pow(1.15f, 3), s.staminaCost, 1e-6);
-            Near(6.05, s.stamina, 1e-6);
-            Near(6.05, Gc.stamina, 1e-4);
-            Assert.Equal("$ 169", Text("RewardCost"));
+            Near(120 * (double)1.12f, s.rewardCost, 1e-6);
+            Near(1.1, s.reward, 1e-6);
+            Near(150 * (double)1.15f, s.staminaCost, 1e-6);
+            Near(5.5, s.stamina, 1e-6);
+            Near(5.5, Gc.stamina, 1e-4);
+            Assert.Equal("$ 134", Text("RewardCost"));
             Seed("power?tag=level", 1);
             Launch();
             Run("wait 0.05");
             Assert.Equal(1, Gc._gameStats.powerLevel);
-            Near(121, Gc._gameStats.powerCost, 1e-3);
-            Near(3.3, Gc._gameStats.power, 1e-6);
+            Near(100, Gc._gameStats.powerCost, 1e-3);
+            Near(3, Gc._gameStats.power, 1e-6);
         }
 
         [Fact]

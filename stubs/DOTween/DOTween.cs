@@ -250,6 +250,14 @@ namespace DG.Tweening
         }
     }
 
+    public static class TweenExtensions
+    {
+        public static void Kill(this Tween tween)
+        {
+            tween.killed = true;
+        }
+    }
+
     public static class TweenSettingsExtensions
     {
         public static T SetEase<T>(this T tween, Ease ease) where T : Tween

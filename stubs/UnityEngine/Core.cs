@@ -163,6 +163,11 @@ namespace UnityEngine
             Engine.AddInvoke(this, methodName, time, -1f);
         }
 
+        public void CancelInvoke(string methodName)
+        {
+            Engine.CancelInvoke(this, methodName);
+        }
+
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             Engine.AddInvoke(this, methodName, time, repeatRate);

@@ -378,6 +378,11 @@ namespace UnityEngine
             invokes.Add(new Invocation { target = target, method = method, due = Time.time + time, rate = rate });
         }
 
+        internal static void CancelInvoke(MonoBehaviour target, string method)
+        {
+            invokes.RemoveAll(i => i.target == target && i.method == method);
+        }
+
         static void RunInvokes()
         {
             foreach (var inv in invokes.OrderBy(i => i.due).ToArray())
