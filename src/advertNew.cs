@@ -506,7 +506,7 @@ class ScreenRecordCallback : ILGScreenRecordCallback
         {
             Debug.Log("rewardVideoAd close");
             advertNew.instance.gameState("hide");
-            // The next rewarded ad is requested on every close, also after a skip or a video
+            // The next rewarded ad is requested on every close, also after a skip, and on a video
             // error. ShowRewardAd has already cleared the field, so the load guard lets it through.
             advertNew.instance.LoadRewardAdV();
 			
@@ -575,6 +575,7 @@ class ScreenRecordCallback : ILGScreenRecordCallback
         public void OnVideoError()
         {
             Debug.LogError("rewardVideoAd error");
+            advertNew.instance.LoadRewardAdV();
         }
 
         public void OnRewardVerify(bool rewardVerify, int rewardAmount, String rewardName)

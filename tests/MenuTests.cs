@@ -620,6 +620,9 @@ namespace Tests
             Assert.All(coins, c => Assert.True(c.localPosition.magnitude < 0.01f && c.localScale.magnitude < 0.01f));
             Run("wait 0.7");
             Assert.False(Active("SavedToast"));
+            Obj("CoinBurst").SetActive(false);
+            Obj("CoinBurst").SetActive(true);
+            Assert.All(coins, c => Assert.Equal(Vector3.one, c.localScale));
 
             Launch();
             Run("lang ChineseTraditional", "wait 0.1");

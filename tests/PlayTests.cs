@@ -213,6 +213,22 @@ namespace Tests
         }
 
         [Fact]
+        public void SwipeSteersWhateverFrameThePressFallsOn()
+        {
+            Launch();
+            Fly();
+            Run("wait 1");
+            for (int i = 0; i < 6; i++)
+            {
+                float x = Hero.transform.position.x;
+                int dir = i % 2 == 0 ? 1 : -1;
+                Run("mouse down 200 100", "wait 0.0333", $"mouse down {200 + dir * 200} 100", "wait 0.0333");
+                Assert.Equal(dir, Math.Sign(Hero.transform.position.x - x));
+                Run("mouse up", "wait 0.05");
+            }
+        }
+
+        [Fact]
         public void J06_Jump()
         {
             Launch();
@@ -395,6 +411,21 @@ namespace Tests
             Launch();
             Run("wait 0.05");
             Assert.Equal("399 m", Text("XpLabel"));
+        }
+
+        [Fact]
+        public void ContinuousLevelUpKeepsTheRunGoing()
+        {
+            Launch();
+            Run("wait 0.05");
+            Gc.makeLevelsContinous = true;
+            ES2.Save(2, "gamePlayCount");
+            Fly();
+            Until(() => Gc.curLvl == 2, 10);
+            Assert.True(Hero.flyTime < 1);
+            Assert.False(Active("ShareForCharacterPanel"));
+            Assert.Equal("399 m", Text("XpLabel"));
+            Assert.InRange(Gc.distance, 0, 2);
         }
 
         [Fact]

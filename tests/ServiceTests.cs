@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json;
 using ByteDance.Union;
 using UnityEngine;
@@ -70,6 +71,35 @@ namespace Tests
             Assert.NotSame(old, Gc);
             Assert.Same(Gc, advertNew.instance.gcScript);
             Assert.True(Active("DoubleRewardButton"));
+        }
+
+        [Fact]
+        public void AdsLoadAgainAfterAFailedLoadASkipOrAVideoError()
+        {
+            Launch(1);
+            var ads = advertNew.instance;
+            ads.rewardedID_Android = ads.interstitialID_Android = "";
+            Run("wait 2.5");
+            Assert.Null(ads.lgRewardVideoAd);
+            Assert.Null(ads.lgFullScreenVideoAd);
+            ads.rewardedID_Android = "reward-code";
+            ads.interstitialID_Android = "interstitial-code";
+            Run("wait 2");
+            Assert.NotNull(ads.lgRewardVideoAd);
+            Assert.NotNull(ads.lgFullScreenVideoAd);
+
+            var player = (ILGRewardAdInteractionCallback)typeof(LGRewardVideoAd).GetField("interaction", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ads.lgRewardVideoAd);
+            ads.lgRewardVideoAd = null;
+            player.OnAdShow();
+            player.OnAdClose();
+            Run("wait 0.1");
+            Assert.NotNull(ads.lgRewardVideoAd);
+
+            ads.lgRewardVideoAd.Dispose();
+            ads.ShowRewardAd();
+            Run("wait 0.1");
+            Assert.NotNull(ads.lgRewardVideoAd);
+            Assert.Empty(LGAdManager.Shown);
         }
 
         [Fact]
