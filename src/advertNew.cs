@@ -704,6 +704,7 @@ class ScreenRecordCallback : ILGScreenRecordCallback
         public void OnVideoError()
         {
             Debug.Log("fullScreenVideoAd OnVideoError");
+            advertNew.instance.LoadFullScreenVideoAdV();
         }
 
         public void OnSkippedVideo()

@@ -97,8 +97,11 @@ namespace Tests
 
             ads.lgRewardVideoAd.Dispose();
             ads.ShowRewardAd();
+            ads.lgFullScreenVideoAd.Dispose();
+            ads.ShowFullScreenVideoAd();
             Run("wait 0.1");
             Assert.NotNull(ads.lgRewardVideoAd);
+            Assert.NotNull(ads.lgFullScreenVideoAd);
             Assert.Empty(LGAdManager.Shown);
         }
 
