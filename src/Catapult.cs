@@ -71,10 +71,10 @@ public class Catapult : MonoBehaviour {
 					iOSHapticController.instance.TriggerImpactHeavy();
 
 					tut.transform.GetChild(0).GetComponent<Image>().DOFade(0,.1f);
-					Transform h = tut.transform.GetChild(2).transform;
+					Transform hand = tut.transform.GetChild(2);
 					Sequence s = DOTween.Sequence();
-					s.Append(h.DOLocalMoveX(300,1.0f).SetEase(Ease.Linear));
-					s.Append(h.DOLocalMoveX(-271,1.0f).SetEase(Ease.Linear));
+					s.Append(hand.DOLocalMoveX(300,1.0f).SetEase(Ease.Linear));
+					s.Append(hand.DOLocalMoveX(-271,1.0f).SetEase(Ease.Linear));
 					// The hand hint moves back and forth without end until the tutorial object is
 					// disabled after five seconds, when the loop is killed.
 					s.SetLoops(-1,LoopType.Yoyo);

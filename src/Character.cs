@@ -137,18 +137,18 @@ public class Character : MonoBehaviour {
 			Physics.IgnoreCollision(GetComponent<Collider>(),allColliders[c]);
 		}
 		foreach (CharacterJoint cj in allJoints) {
-			SoftJointLimit lowTwistLimit = cj.lowTwistLimit;
-			lowTwistLimit.bounciness = 0.5f;
-			cj.lowTwistLimit = lowTwistLimit;
-			lowTwistLimit = cj.highTwistLimit;
-			lowTwistLimit.bounciness = 0.5f;
-			cj.highTwistLimit = lowTwistLimit;
-			lowTwistLimit = cj.swing1Limit;
-			lowTwistLimit.bounciness = 0.5f;
-			cj.swing1Limit = lowTwistLimit;
-			lowTwistLimit = cj.swing2Limit;
-			lowTwistLimit.bounciness = 0.5f;
-			cj.swing2Limit = lowTwistLimit;
+			SoftJointLimit limit = cj.lowTwistLimit;
+			limit.bounciness = 0.5f;
+			cj.lowTwistLimit = limit;
+			limit = cj.highTwistLimit;
+			limit.bounciness = 0.5f;
+			cj.highTwistLimit = limit;
+			limit = cj.swing1Limit;
+			limit.bounciness = 0.5f;
+			cj.swing1Limit = limit;
+			limit = cj.swing2Limit;
+			limit.bounciness = 0.5f;
+			cj.swing2Limit = limit;
 		}
 
 		sparks.Clear();
@@ -507,9 +507,9 @@ public class Character : MonoBehaviour {
 		else if (trig.GetComponent<Bomb>()) {
 			Bomb bomb = trig.GetComponent<Bomb>();
 			// Clamped to 0.3..0.9 so a bomb always gives some lift and some forward push.
-			float _factor = Mathf.Clamp(Vector3.Dot(Vector3.forward,(tr.position-trig.transform.position).normalized),0.3f,0.9f);
+			float forwardShare = Mathf.Clamp(Vector3.Dot(Vector3.forward,(tr.position-trig.transform.position).normalized),0.3f,0.9f);
 			// Mask 17 doubles the bomb force.
-			rb.velocity = new Vector3(rb.velocity.x,Mathf.Abs(rb.velocity.y)+bomb.explosionForce*(ES2.Exists("equippedMask") ? (ES2.Load<int>("equippedMask") == 17 ? 2 : 1) : 1)*(1f-_factor),Mathf.Abs(rb.velocity.z)+bomb.explosionForce*(ES2.Exists("equippedMask") ? (ES2.Load<int>("equippedMask") == 17 ? 2 : 1) : 1)*_factor);
+			rb.velocity = new Vector3(rb.velocity.x,Mathf.Abs(rb.velocity.y)+bomb.explosionForce*(ES2.Exists("equippedMask") ? (ES2.Load<int>("equippedMask") == 17 ? 2 : 1) : 1)*(1f-forwardShare),Mathf.Abs(rb.velocity.z)+bomb.explosionForce*(ES2.Exists("equippedMask") ? (ES2.Load<int>("equippedMask") == 17 ? 2 : 1) : 1)*forwardShare);
 			bomb.Explode();
 			smokeTime = 5f;
 			mainRend.sharedMaterial = mudded ? burnMudMat : smokeMat;

@@ -318,12 +318,12 @@ public sealed class Example : MonoBehaviour
     /// </summary>
     private LGDouyinShareDTO.DyMicroAPPInfo BuildDyMicroAPPInfo()
     {
-        LGDouyinShareDTO.DyMicroAPPInfo ggDyMicroAPPInfo = new LGDouyinShareDTO.DyMicroAPPInfo();
-        ggDyMicroAPPInfo.SetAppTitle("示例小程序标题");
-        ggDyMicroAPPInfo.SetDescription("示例小程序描述");
-        ggDyMicroAPPInfo.SetAppId("YOUR_MICRO_APP_ID");
-        ggDyMicroAPPInfo.SetAppUrl("sslocal://microapp?app_id=YOUR_MICRO_APP_ID");
-        return ggDyMicroAPPInfo;
+        LGDouyinShareDTO.DyMicroAPPInfo dyMicroAPPInfo = new LGDouyinShareDTO.DyMicroAPPInfo();
+        dyMicroAPPInfo.SetAppTitle("示例小程序标题");
+        dyMicroAPPInfo.SetDescription("示例小程序描述");
+        dyMicroAPPInfo.SetAppId("YOUR_MICRO_APP_ID");
+        dyMicroAPPInfo.SetAppUrl("sslocal://microapp?app_id=YOUR_MICRO_APP_ID");
+        return dyMicroAPPInfo;
     }
 
     //nativeBannerAd相关------------start
@@ -337,8 +337,8 @@ public sealed class Example : MonoBehaviour
         {
             activity = LightGameSDK.GetActivity();
         }
-        AndroidJavaClass loginObj = new AndroidJavaClass("com.bytedance.android.NativeAdManager");
-        mNativeAdManager = loginObj.CallStatic<AndroidJavaObject>("getNativeAdManager");
+        AndroidJavaClass jc = new AndroidJavaClass("com.bytedance.android.NativeAdManager");
+        mNativeAdManager = jc.CallStatic<AndroidJavaObject>("getNativeAdManager");
         return mNativeAdManager;
     }
     

@@ -199,12 +199,12 @@ public class GlobalControl : MonoBehaviour {
 
         if (ES2.Exists("sessionCount"))
         {
-            int x = ES2.Load<int>("sessionCount") + 1;
-            ES2.Save(x, "sessionCount");
+            int sessionCount = ES2.Load<int>("sessionCount") + 1;
+            ES2.Save(sessionCount, "sessionCount");
             // The review prompt fires on the sixth launch counted here. The counter is then
             // deleted, so the next launch starts again at 1 and another prompt comes six launches
             // later.
-            if (x > 5)
+            if (sessionCount > 5)
             {
                 iOSReviewRequest.Request();
                 ES2.Delete("sessionCount");
@@ -253,15 +253,15 @@ public class GlobalControl : MonoBehaviour {
         // Mask index 0 means no mask. Index n activates child n-1 of every mask holder, so each
         // holder must have at least as many children as the highest page index.
         int equippedMask = ES2.Exists("equippedMask") ? ES2.Load<int>("equippedMask") : 0;
-        foreach (Transform i in masks)
+        foreach (Transform holder in masks)
         {
-            for (int j = 0; j < i.childCount; j++)
+            for (int j = 0; j < holder.childCount; j++)
             {
-                i.GetChild(j).gameObject.SetActive(false);
+                holder.GetChild(j).gameObject.SetActive(false);
             }
             if (equippedMask > 0)
             {
-                i.GetChild(equippedMask - 1).gameObject.SetActive(true);
+                holder.GetChild(equippedMask - 1).gameObject.SetActive(true);
             }
         }
 
@@ -691,28 +691,28 @@ public class GlobalControl : MonoBehaviour {
         gameoverPanel.SetActive(true);
         gameoverMoneyLabels[0].text = "$" + abbrevationUtility.convert(_gameStats.reward * (makeLevelsContinous ? realDistance : distance) * (ES2.Exists("coinBooster") ? 2 : 1));
         gameoverMoneyLabels[1].text = "$" + abbrevationUtility.convert(_gameStats.reward * (makeLevelsContinous ? realDistance : distance) * (ES2.Exists("coinBooster") ? 2 : 1));
-        // The third label offers double money (i = 2 in giveGameoverMoney), and the coin booster
-        // doubles it again.
+        // The third label offers double money (multiplier 2 in giveGameoverMoney), and the coin
+        // booster doubles it again.
         gameoverMoneyLabels[2].text = "$" + abbrevationUtility.convert(_gameStats.reward * (makeLevelsContinous ? realDistance : distance) * 2 * (ES2.Exists("coinBooster") ? 2 : 1));
 
         iOSHapticController.instance.TriggerNotificationError();
     }
 
-    public void giveGameoverMoney(int i)
+    public void giveGameoverMoney(int multiplier)
     {
         iOSHapticController.instance.TriggerImpactMedium();
         // moneyEarned is an int running total. It always uses distance, even in continuous mode,
         // so it can differ from the money actually given below.
-        ES2.Save((ES2.Exists("moneyEarned") ? ES2.Load<int>("moneyEarned") + (int)(distance * _gameStats.reward * i) * (ES2.Exists("coinBooster") ? 2 : 1) : (int)(distance * _gameStats.reward * i) * (ES2.Exists("coinBooster") ? 2 : 1)), "moneyEarned");
-        // i is the payout multiplier from the button pressed: 1 for normal, 2 for double.
-        money += (makeLevelsContinous ? realDistance : distance) * _gameStats.reward * i * (ES2.Exists("coinBooster") ? 2 : 1);
+        ES2.Save((ES2.Exists("moneyEarned") ? ES2.Load<int>("moneyEarned") + (int)(distance * _gameStats.reward * multiplier) * (ES2.Exists("coinBooster") ? 2 : 1) : (int)(distance * _gameStats.reward * multiplier) * (ES2.Exists("coinBooster") ? 2 : 1)), "moneyEarned");
+        // multiplier comes from the button pressed: 1 for normal, 2 for double.
+        money += (makeLevelsContinous ? realDistance : distance) * _gameStats.reward * multiplier * (ES2.Exists("coinBooster") ? 2 : 1);
         ES2.Save(money, "money");
         var data = new Dictionary<string, string>
         {
             { "lev", curLvl + "" },
             { "coin_type", "coin" },
-            { "method", i == 1 ? "game over reward" : "double game over reward" },
-            { "coin_num", ((int)((makeLevelsContinous ? realDistance : distance) * _gameStats.reward * i) * (ES2.Exists("coinBooster") ? 2 : 1)) + "" },
+            { "method", multiplier == 1 ? "game over reward" : "double game over reward" },
+            { "coin_num", ((int)((makeLevelsContinous ? realDistance : distance) * _gameStats.reward * multiplier) * (ES2.Exists("coinBooster") ? 2 : 1)) + "" },
             { "coin_left", (int)money + "" }
         };
         analytics.instance.trackEvent("gt_get_coins", data, "tiktok");
@@ -822,19 +822,19 @@ public class GlobalControl : MonoBehaviour {
     {
         // Level 1 maps to colour 0. Levels wrap around the palette, so with 5 colours level 6 uses
         // colour 0 again.
-        int i = curLvl - 1;
-        while (i >= skyboxTopColor.Length)
+        int zone = curLvl - 1;
+        while (zone >= skyboxTopColor.Length)
         {
-            i -= skyboxTopColor.Length;
+            zone -= skyboxTopColor.Length;
         }
-        skyboxMat.DOColor(skyboxTopColor[i], "_TopColor", delay);
-        skyboxMat.DOColor(skyboxBottomColor[i], "_BottomColor", delay);
-        puddleMat.DOColor(skyboxBottomColor[i], delay);
-        trampolineMat.DOColor(skyboxBottomColor[i], delay);
+        skyboxMat.DOColor(skyboxTopColor[zone], "_TopColor", delay);
+        skyboxMat.DOColor(skyboxBottomColor[zone], "_BottomColor", delay);
+        puddleMat.DOColor(skyboxBottomColor[zone], delay);
+        trampolineMat.DOColor(skyboxBottomColor[zone], delay);
         // The finish line shows the next level's bottom colour, clamped at the last entry instead
         // of wrapping.
-        finishLineMat.DOColor(skyboxBottomColor[Mathf.Clamp(i + 1, 0, skyboxTopColor.Length - 1)], delay);
-        RenderSettings.fogColor = skyboxBottomColor[i];
+        finishLineMat.DOColor(skyboxBottomColor[Mathf.Clamp(zone + 1, 0, skyboxTopColor.Length - 1)], delay);
+        RenderSettings.fogColor = skyboxBottomColor[zone];
     }
     
     public void showUpgradePanel(GameObject g)
@@ -922,19 +922,19 @@ public class GlobalControl : MonoBehaviour {
         }
     }
 
-    IEnumerator doPowerUpgradeFx()
+    IEnumerator doUpgradeFx()
     {
-        foreach (var i in upgradeFxs)
+        foreach (var fx in upgradeFxs)
         {
-            var fxEmission = i.emission;
+            var fxEmission = fx.emission;
             fxEmission.enabled = true;
         }
         // Upgrade particles emit for 0.3 s. A running burst is stopped first so a quick second
         // purchase restarts the full window.
         yield return new WaitForSeconds(.3f);
-        foreach (var i in upgradeFxs)
+        foreach (var fx in upgradeFxs)
         {
-            var fxEmission = i.emission;
+            var fxEmission = fx.emission;
             fxEmission.enabled = false;
         }
     }
@@ -960,8 +960,8 @@ public class GlobalControl : MonoBehaviour {
                         { "coin_left", (int)money + "" }
                     };
                     analytics.instance.trackEvent("gt_cost_coins", data, "tiktok");
-                    Transform go = powerCostLabel.transform.parent;
-                    PoolBoss.SpawnInPool(upgradeBtnTapFx, go.position, Quaternion.identity);
+                    Transform button = powerCostLabel.transform.parent;
+                    PoolBoss.SpawnInPool(upgradeBtnTapFx, button.position, Quaternion.identity);
                     Sequence mySequence = DOTween.Sequence();
                     mySequence.Append(catapult.DOScale(1.05f, .15f));
                     mySequence.Append(catapult.DOScale(1f, .15f));
@@ -970,7 +970,7 @@ public class GlobalControl : MonoBehaviour {
                     {
                         StopCoroutine(upgradeCoroutine);
                     }
-                    upgradeCoroutine = StartCoroutine(doPowerUpgradeFx());
+                    upgradeCoroutine = StartCoroutine(doUpgradeFx());
 
                     iOSHapticController.instance.TriggerImpactMedium();
                 }
@@ -990,8 +990,8 @@ public class GlobalControl : MonoBehaviour {
                         { "coin_left", (int)money + "" }
                     };
                     analytics.instance.trackEvent("gt_cost_coins", data, "tiktok");
-                    Transform go = rewardCostLabel.transform.parent;
-                    PoolBoss.SpawnInPool(upgradeBtnTapFx, go.position, Quaternion.identity);
+                    Transform button = rewardCostLabel.transform.parent;
+                    PoolBoss.SpawnInPool(upgradeBtnTapFx, button.position, Quaternion.identity);
                     iOSHapticController.instance.TriggerImpactMedium();
                 }
                 break;
@@ -1010,8 +1010,8 @@ public class GlobalControl : MonoBehaviour {
                         { "coin_left", (int)money + "" }
                     };
                     analytics.instance.trackEvent("gt_cost_coins", data, "tiktok");
-                    Transform go = staminaCostLabel.transform.parent;
-                    PoolBoss.SpawnInPool(upgradeBtnTapFx, go.position, Quaternion.identity);
+                    Transform button = staminaCostLabel.transform.parent;
+                    PoolBoss.SpawnInPool(upgradeBtnTapFx, button.position, Quaternion.identity);
                     Sequence mySequence = DOTween.Sequence();
                     mySequence.Append(sittingChar.DOScale(new Vector3(1, 1.075f, 1), .15f));
                     mySequence.Append(sittingChar.DOScale(1, .15f));
@@ -1019,7 +1019,7 @@ public class GlobalControl : MonoBehaviour {
                     {
                         StopCoroutine(upgradeCoroutine);
                     }
-                    upgradeCoroutine = StartCoroutine(doPowerUpgradeFx());
+                    upgradeCoroutine = StartCoroutine(doUpgradeFx());
                     iOSHapticController.instance.TriggerImpactMedium();
                 }
                 break;
@@ -1052,15 +1052,15 @@ public class GlobalControl : MonoBehaviour {
         // The current shop page is the mask index, with 0 meaning no mask. Equipping directly
         // cancels any running trial so its original skin is not restored later.
         ES2.Save(scrollScript._currentPage, "equippedMask");
-        foreach (Transform i in masks)
+        foreach (Transform holder in masks)
         {
-            for (int j = 0; j < i.childCount; j++)
+            for (int j = 0; j < holder.childCount; j++)
             {
-                i.GetChild(j).gameObject.SetActive(false);
+                holder.GetChild(j).gameObject.SetActive(false);
             }
             if (scrollScript._currentPage > 0)
             {
-                i.GetChild(scrollScript._currentPage - 1).gameObject.SetActive(true);
+                holder.GetChild(scrollScript._currentPage - 1).gameObject.SetActive(true);
             }
         }
     }
@@ -1075,15 +1075,15 @@ public class GlobalControl : MonoBehaviour {
         }
         ES2.Save(3, "trial?tag=trialLeft");
         ES2.Save(scrollScript._currentPage, "equippedMask");
-        foreach (Transform i in masks)
+        foreach (Transform holder in masks)
         {
-            for (int j = 0; j < i.childCount; j++)
+            for (int j = 0; j < holder.childCount; j++)
             {
-                i.GetChild(j).gameObject.SetActive(false);
+                holder.GetChild(j).gameObject.SetActive(false);
             }
             if (scrollScript._currentPage > 0)
             {
-                i.GetChild(scrollScript._currentPage - 1).gameObject.SetActive(true);
+                holder.GetChild(scrollScript._currentPage - 1).gameObject.SetActive(true);
             }
         }
         showShop();
@@ -1097,15 +1097,15 @@ public class GlobalControl : MonoBehaviour {
         }
         ES2.Save(3, "trial?tag=trialLeft");
         ES2.Save(id, "equippedMask");
-        foreach (Transform i in masks)
+        foreach (Transform holder in masks)
         {
-            for (int j = 0; j < i.childCount; j++)
+            for (int j = 0; j < holder.childCount; j++)
             {
-                i.GetChild(j).gameObject.SetActive(false);
+                holder.GetChild(j).gameObject.SetActive(false);
             }
             if (id > 0)
             {
-                i.GetChild(id - 1).gameObject.SetActive(true);
+                holder.GetChild(id - 1).gameObject.SetActive(true);
             }
         }
         menuSkinTrialPanel.SetActive(false);

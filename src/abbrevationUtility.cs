@@ -16,7 +16,7 @@ public static class abbrevationUtility
         { 1000000000000000, "AA" },
         { 100000000000000000, "BB" }
     };
-    static char[] c = new[] { 'K', 'M', 'B', 'T', 'q', 'Q', 's', 'S' };
+    static char[] suffixes = new[] { 'K', 'M', 'B', 'T', 'q', 'Q', 's', 'S' };
     /// <summary>
     /// Values up to and including 1000 print as whole numbers, so 1000 gives "1000" and 999.6 gives
     /// "1000".
@@ -43,7 +43,7 @@ public static class abbrevationUtility
         bool isRound = (d * 10) % 10 == 0;
 
         return d < 1000
-            ? (d > 99.9 || isRound || (!isRound && d > 9.99) ? (int)d * 10 / 10 : d) + "" + c[iteration]
+            ? (d > 99.9 || isRound || (!isRound && d > 9.99) ? (int)d * 10 / 10 : d) + "" + suffixes[iteration]
             : coolFormat(d, iteration + 1);
     }
 }

@@ -110,21 +110,21 @@ public class advertNew : MonoBehaviour
         }
         LoadFullScreenVideoAdV();
     }
-    public void showRewardedVideo(string param1)
+    public void showRewardedVideo(string reward)
     {
         // Stored before the null check, so a call made while no ad is loaded still replaces the
         // pending reward key.
-        rewardedVideoFor = param1;
+        rewardedVideoFor = reward;
 
         if (lgRewardVideoAd != null)
         {
             Dictionary<string, string> _data = new Dictionary<string, string>();
             _data.Add("lev", gcScript.curLvl.ToString());
             _data.Add("ad_type", "reward video");
-            _data.Add("ad_position", param1);
+            _data.Add("ad_position", reward);
             // Only the five known keys add "ad_reason". Any other key sends the event without it
             // and later grants no reward.
-            switch (param1)
+            switch (reward)
             {
                 case "reward":
                     _data.Add("ad_reason", "Game Over Screen");
@@ -174,9 +174,9 @@ public class advertNew : MonoBehaviour
     /// Called from the ad interaction callbacks. "hide" restarts both interstitial gates; "show"
     /// changes nothing.
     /// </summary>
-    public void gameState(string param1)
+    public void gameState(string state)
     {
-        switch (param1)
+        switch (state)
         {
             case "show":
                 break;
@@ -298,11 +298,11 @@ public class advertNew : MonoBehaviour
 
 class DouYinShareCallback : ILGDouYinShareCallback
 {
-    private advertNew example;
+    private advertNew advert;
 
-    public DouYinShareCallback(advertNew example)
+    public DouYinShareCallback(advertNew advert)
     {
-        this.example = example;
+        this.advert = advert;
     }
 
     public void OnFail(LGDouYinShareResult shareResult)
@@ -329,12 +329,12 @@ class DouYinShareCallback : ILGDouYinShareCallback
 
 class ScreenRecordCallback : ILGScreenRecordCallback
 {
-    private advertNew example;
+    private advertNew advert;
     private LightGameSDK lGSDK;
 
-    public ScreenRecordCallback(advertNew example, LightGameSDK lGSDK)
+    public ScreenRecordCallback(advertNew advert, LightGameSDK lGSDK)
     {
-        this.example = example;
+        this.advert = advert;
         this.lGSDK = lGSDK;
     }
 
@@ -449,17 +449,17 @@ class ScreenRecordCallback : ILGScreenRecordCallback
     //激励视频广告事件监听
     class LGRewardVideoAdCallback : ILGRewardVideoAdCallback
     {
-        private advertNew example;
+        private advertNew advert;
 
-        public LGRewardVideoAdCallback(advertNew example)
+        public LGRewardVideoAdCallback(advertNew advert)
         {
-            this.example = example;
+            this.advert = advert;
         }
 
         public void OnError(int code, string message)
         {
             Debug.LogError("OnRewardError: " + message);
-            example.Invoke("LoadRewardAdV", 2f);
+            advert.Invoke("LoadRewardAdV", 2f);
         }
 
         /// <summary>
@@ -474,21 +474,21 @@ class ScreenRecordCallback : ILGScreenRecordCallback
             analytics.instance.trackEvent("gt_ad_send", _data, "tiktok");
 
             Debug.Log("OnRewardVideoAdLoad");
-            ad.SetInteractionCallback(new LGRewardAdInteractionCallback(example));
-            ad.SetDownloadCallback(new LGAppDownloadCallback(example));
-            example.lgRewardVideoAd = ad;
+            ad.SetInteractionCallback(new LGRewardAdInteractionCallback(advert));
+            ad.SetDownloadCallback(new LGAppDownloadCallback(advert));
+            advert.lgRewardVideoAd = ad;
 
-            Debug.Log("type:" + example.lgRewardVideoAd.GetInteractionType());
+            Debug.Log("type:" + advert.lgRewardVideoAd.GetInteractionType());
         }
     }
 
     class LGRewardAdInteractionCallback : ILGRewardAdInteractionCallback
     {
-        private advertNew example;
+        private advertNew advert;
 
-        public LGRewardAdInteractionCallback(advertNew example)
+        public LGRewardAdInteractionCallback(advertNew advert)
         {
-            this.example = example;
+            this.advert = advert;
         }
 
         public void OnAdShow()
@@ -518,11 +518,11 @@ class ScreenRecordCallback : ILGScreenRecordCallback
 
                 // A persisted lifetime counter. Going from 9 to 10 sends the event; 11 and later
                 // do not, because the count only grows.
-                int temp = ES2.Exists("rewardedAdWatched") == true ? ES2.Load<int>("rewardedAdWatched") : 0;
-                temp = temp + 1;
-                ES2.Save(temp, "rewardedAdWatched");
+                int watchCount = ES2.Exists("rewardedAdWatched") == true ? ES2.Load<int>("rewardedAdWatched") : 0;
+                watchCount = watchCount + 1;
+                ES2.Save(watchCount, "rewardedAdWatched");
                 
-                if (temp == 10)
+                if (watchCount == 10)
                 {
                     Dictionary<string, string> eventValue1 = new Dictionary<string, string>
                         {
@@ -638,17 +638,17 @@ class ScreenRecordCallback : ILGScreenRecordCallback
     //全屏视频广告事件监听
     class LGFullScreenVideoAdCallback : ILGFullScreenVideoAdCallback
     {
-        private advertNew example;
+        private advertNew advert;
 
-        public LGFullScreenVideoAdCallback(advertNew example)
+        public LGFullScreenVideoAdCallback(advertNew advert)
         {
-            this.example = example;
+            this.advert = advert;
         }
 
         public void OnError(int code, string message)
         {
             Debug.LogError("OnFullScreenError: " + message);
-            example.Invoke("LoadFullScreenVideoAdV", 2f);
+            advert.Invoke("LoadFullScreenVideoAdV", 2f);
         }
 
         public void OnFullScreenVideoAdLoad(LGFullScreenVideoAd ad)
@@ -659,21 +659,21 @@ class ScreenRecordCallback : ILGScreenRecordCallback
             analytics.instance.trackEvent("gt_ad_send", _data, "tiktok");
 
             Debug.Log("OnFullScreenAdLoad");
-            ad.SetInteractionCallback(new LGFullScreenAdInteractionCallback(example));
-            ad.SetDownloadCallback(new LGAppDownloadCallback(example));
-            example.lgFullScreenVideoAd = ad;
+            ad.SetInteractionCallback(new LGFullScreenAdInteractionCallback(advert));
+            ad.SetDownloadCallback(new LGAppDownloadCallback(advert));
+            advert.lgFullScreenVideoAd = ad;
 
-            Debug.Log("type:" + example.lgFullScreenVideoAd.GetInteractionType());
+            Debug.Log("type:" + advert.lgFullScreenVideoAd.GetInteractionType());
         }
     }
 
     class LGFullScreenAdInteractionCallback : ILGFullScreenVideoAdInteractionCallback
     {
-        private advertNew example;
+        private advertNew advert;
 
-        public LGFullScreenAdInteractionCallback(advertNew example)
+        public LGFullScreenAdInteractionCallback(advertNew advert)
         {
-            this.example = example;
+            this.advert = advert;
         }
 
         public void OnAdShow()
@@ -747,11 +747,11 @@ class ScreenRecordCallback : ILGScreenRecordCallback
     #region 穿山甲原生广告相关回调类
     class LGAppDownloadCallback : ILGAppDownloadCallback
     {
-        private advertNew example;
+        private advertNew advert;
 
-        public LGAppDownloadCallback(advertNew example)
+        public LGAppDownloadCallback(advertNew advert)
         {
-            this.example = example;
+            this.advert = advert;
         }
 
         public void OnIdle()

@@ -19,7 +19,7 @@ public class gameSettings : MenuGroup {
     float initialFov;
     bool initialFovToggle;
     bool initialScreenToggle;
-    int intitialQuality;
+    int initialQuality;
 
     void Update() {
         // Changes apply live each frame while the panel is visible. After Cancel, this stops so
@@ -40,7 +40,7 @@ public class gameSettings : MenuGroup {
         fovSlider.value = GlobalControl.fov;
         fovToggle.isOn = GlobalControl.fovEffects;
         screenToggle.isOn = GlobalControl.screenEffects;
-        intitialQuality = QualitySettings.GetQualityLevel();
+        initialQuality = QualitySettings.GetQualityLevel();
     }
 
     public void QualityUp() {
@@ -66,7 +66,7 @@ public class gameSettings : MenuGroup {
         GlobalControl.fov = initialFov;
         GlobalControl.fovEffects = initialFovToggle;
         GlobalControl.screenEffects = initialScreenToggle;
-        QualitySettings.SetQualityLevel(intitialQuality);
+        QualitySettings.SetQualityLevel(initialQuality);
         canceling = true;
     }
 }
