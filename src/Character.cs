@@ -129,7 +129,7 @@ public class Character : MonoBehaviour {
 		for (int d = 1; d < allBodies.Length; d++) {
 			originalRotations[d] = allBodies[d].transform.localRotation;
 			wobbleRates[d] = Random.Range(0.5f,1.5f);
-			wobbleOffsets[d] = Random.Range(0f,6.2831855f);
+			wobbleOffsets[d] = Random.Range(0f,Mathf.PI*2f);
 		}
 		// Starts at 1 so the root collider is not told to ignore itself, assuming it is returned
 		// first.

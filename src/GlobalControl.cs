@@ -607,7 +607,6 @@ public class GlobalControl : MonoBehaviour {
                 };
             analytics.instance.trackEvent("gt_levelup", data, "tiktok");
 
-            data.Clear();
             data = new Dictionary<string, string>
                 {
                     { "lev", curLvl + "" },
@@ -854,7 +853,6 @@ public class GlobalControl : MonoBehaviour {
             // upgradeStat's statIndex numbering.
             upgradePanels[1].transform.GetChild(1).GetComponent<Button>().interactable = true;
             notificationBadges[1].SetActive(true);
-            notificationBadges[1].SetActive(true);
             int i = 1;
             double moneyCheck = money;
             double amount = _gameStats.powerCost;
@@ -879,7 +877,6 @@ public class GlobalControl : MonoBehaviour {
         {
             upgradePanels[2].transform.GetChild(1).GetComponent<Button>().interactable = true;
             notificationBadges[2].SetActive(true);
-            notificationBadges[2].SetActive(true);
             int i = 1;
             double moneyCheck = money;
             double amount = _gameStats.rewardCost;
@@ -901,7 +898,6 @@ public class GlobalControl : MonoBehaviour {
         if (money >= _gameStats.staminaCost)
         {
             upgradePanels[0].transform.GetChild(1).GetComponent<Button>().interactable = true;
-            notificationBadges[0].SetActive(true);
             notificationBadges[0].SetActive(true);
             int i = 1;
             double moneyCheck = money;
@@ -1138,7 +1134,7 @@ public class GlobalControl : MonoBehaviour {
             {
                 ES2.Delete("coinBooster");
             }
-            coinBoosterFillBar.DOFillAmount((float)(timeLeft/120f), 1f).SetEase(Ease.Linear);
+            coinBoosterFillBar.DOFillAmount(timeLeft / 120f, 1f).SetEase(Ease.Linear);
             // timeLeft / 60 is integer division before Floor. When the key is deleted, timeLeft is
             // -1 and the label briefly shows "00:-1".
             string min = Mathf.Floor(timeLeft / 60).ToString("00");
@@ -1176,7 +1172,7 @@ public class GlobalControl : MonoBehaviour {
             {
                 ES2.Delete("staminaBooster");
             }
-            staminaBoosterFillBar.DOFillAmount((float)(timeLeft / 120f), 1f).SetEase(Ease.Linear);
+            staminaBoosterFillBar.DOFillAmount(timeLeft / 120f, 1f).SetEase(Ease.Linear);
             string min = Mathf.Floor(timeLeft / 60).ToString("00");
             string sec = (timeLeft % 60).ToString("00");
             staminaBoosterLabel.text = (Application.systemLanguage == SystemLanguage.ChineseSimplified || Application.systemLanguage == SystemLanguage.ChineseTraditional) ? "x2耐力 " + min + ":" + sec + " 分钟" : "x2 Stamina " + min + ":" + sec + " mins";
@@ -1239,7 +1235,6 @@ public class GlobalControl : MonoBehaviour {
         // equal to the 1x game-over reward.
         if (ES2.Exists("freePanda")) //give money
         {
-            data.Clear();
             data = new Dictionary<string, string>
             {
             { "lev", curLvl + "" },
@@ -1253,7 +1248,6 @@ public class GlobalControl : MonoBehaviour {
         }
         else //give mask
         {
-            data.Clear();
             data = new Dictionary<string, string>
             {
                 { "lev", curLvl + "" },
