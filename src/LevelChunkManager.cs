@@ -89,7 +89,7 @@ public class LevelChunkManager : MonoBehaviour {
 			sectionLength += chunkCached.length;
 		} // while
 
-		// Call airObsatcle function with initial delay
+		// Call airObstacle function with initial delay
 		Invoke("spawnAirObstacle", Random.Range(1f, 2f));
 	} // Start()
 
@@ -109,7 +109,7 @@ public class LevelChunkManager : MonoBehaviour {
 		// once player is near the end their first level, spawn finish line and deactivate/reactivate distant chunks (hack fix: items in chunk close to finish line might spawn wrong way round)
 		if ( !placedFinishLine && GlobalControl.xp > 0 && GlobalControl.xp - GlobalControl.distance < distanceLimit ) {
 			placedFinishLine = true;
-			finishLine.transform.position = new Vector3( 0f, 35f, player.position.z + ( (float)GlobalControl.xp - GlobalControl.distance ) );
+			finishLine.position = new Vector3( 0f, 35f, player.position.z + ( (float)GlobalControl.xp - GlobalControl.distance ) );
 			// Toggling active chunks off and on re-runs their OnDisable and OnEnable handlers.
 			foreach ( PoolChunkInstance item in activeChunks ) {
 				item.chunk.SetActive( false );

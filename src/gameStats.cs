@@ -58,7 +58,7 @@ public class gameStats : ScriptableObject
         // Progress
         if (ES2.Exists("level"))
         {
-            // Loaded levels are never below 1 here, since a fresh start writes 1 and levelUp only
+            // Loaded levels are never below 2 here, since only levelUp saves the level and it only
             // increments.
             level = ES2.Load<int>("level");
             // Cost of the next level grows geometrically, e.g. baseXp 100, multiplier 1.1, level 3
